@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CaldeTec.Localization;
 using UnityEngine;
 
 public class AudioPlayer : MonoBehaviour {

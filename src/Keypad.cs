@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using CaldeTec.Localization;
 using UnityEngine.Events;
 using UnityEngine.Serialization;
 

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// A clickable object's game tag message, shown over it by PlayerController.
+/// </summary>
+public class GameTagTrigger : MonoBehaviour
+{
+    public string message = string.Empty;
+    public Vector3 DisplayOffset;
+
+    public void SetMessage(string newMessage)
+    {
+        message = newMessage;
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Which characters PasswordGenerator draws a password from.
+/// </summary>
+public enum PasswordType
+{
+    Numeric,
+    Alpha,
+    AlphaNumeric
+}

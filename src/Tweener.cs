@@ -1,0 +1,108 @@
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+
+/// <summary>
+/// Subclassed so an event carrying the progress can be serialized.
+/// </summary>
+[Serializable]
+public class TweenerProgressEvent : UnityEvent<float> { }
+
+[Serializable]
+public class TweenerEvents
+{
+    public UnityEvent OnStart = new UnityEvent();
+    public UnityEvent OnStartReverse = new UnityEvent();
+    public TweenerProgressEvent OnProgressUpdate = new TweenerProgressEvent();
+    public UnityEvent OnEnd = new UnityEvent();
+    public UnityEvent OnEndReverse = new UnityEvent();
+}
+
+/// <summary>
+/// Runs a progress from 0 to 1 (or back) over Duration along Curve and reports it through Events.
+/// </summary>
+public class Tweener : MonoBehaviour
+{
+    public float Duration = 1f;
+    public AnimationCurve Curve = new AnimationCurve();
+    public TweenerEvents Events = new TweenerEvents();
+
+    public bool IsPlaying { get; private set; }
+
+    private bool isReverse;
+    private float elapsed;
+    private bool startedThisFrame;
+
+    public void Play()
+    {
+        StartTween(false);
+        Events.OnStart.Invoke();
+    }
+
+    public void PlayReverse()
+    {
+        StartTween(true);
+        Events.OnStartReverse.Invoke();
+    }
+
+    private void StartTween(bool reverse)
+    {
+        isReverse = reverse;
+        elapsed = 0;
+        startedThisFrame = true;
+        IsPlaying = true;
+    }
+
+    void LateUpdate()
+    {
+        if (!IsPlaying)
+        {
+            return;
+        }
+
+        if (startedThisFrame)
+        {
+            startedThisFrame = false;
+        }
+        else
+        {
+            elapsed += Time.deltaTime;
+        }
+
+        float t = Duration > 0 ? Mathf.Clamp01(elapsed / Duration) : 1f;
+        float progress = isReverse ? 1f - t : t;
+        bool isFinished = t >= 1;
+
+        if (isFinished)
+        {
+            IsPlaying = false;
+        }
+
+        Events.OnProgressUpdate.Invoke(Evaluate(progress));
+
+        if (isFinished)
+        {
+            if (isReverse)
+            {
+                Events.OnEndReverse.Invoke();
+            }
+            else
+            {
+                Events.OnEnd.Invoke();
+            }
+        }
+    }
+
+    /// <summary>
+    /// A missing or empty curve is linear.
+    /// </summary>
+    private float Evaluate(float progress)
+    {
+        if (Curve == null || Curve.length == 0)
+        {
+            return progress;
+        }
+
+        return Curve.Evaluate(progress);
+    }
+}

@@ -1,0 +1,57 @@
+using UnityEngine;
+
+/// <summary>
+/// The camera that draws UI objects such as the keypad. While IsUIActive, PlayerController leaves
+/// toggler keys, clicks and camera input alone.
+/// </summary>
+public class UICamera : MonoBehaviour
+{
+    public static UICamera singleton;
+
+    public Camera Camera;
+    public GameObject Backdrop;
+    public float BackdropDistance = 1f;
+
+    public bool IsUIActive { get; private set; }
+
+    void Awake()
+    {
+        singleton = this;
+
+        if (Camera == null)
+        {
+            Debug.LogWarning("No camera attached to UICamera: " + gameObject);
+        }
+    }
+
+    public void SetUIActive(bool isActive)
+    {
+        IsUIActive = isActive;
+    }
+
+    /// <summary>
+    /// Shows the backdrop just behind the target as the UI camera sees it, facing the camera, so
+    /// the game behind the UI is out of focus.
+    /// </summary>
+    public void FocusOn(Transform target)
+    {
+        if (Backdrop == null)
+        {
+            Debug.LogWarning("No backdrop attached to UICamera: " + gameObject);
+            return;
+        }
+
+        Transform cameraTransform = Camera.transform;
+        Backdrop.transform.position = target.position + cameraTransform.forward * BackdropDistance;
+        Backdrop.transform.rotation = cameraTransform.rotation;
+        Backdrop.SetActive(true);
+    }
+
+    public void StopFocus()
+    {
+        if (Backdrop != null)
+        {
+            Backdrop.SetActive(false);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for Unity's UnityEngine.TextMesh: holds the 3D text and its look; nothing is drawn.
+namespace UnityEngine
+{
+    public class TextMesh : Component
+    {
+        [field: SerializeField] public string text { get; set; } = "";
+        [field: SerializeField] public Color color { get; set; } = Color.white;
+        [field: SerializeField] public float characterSize { get; set; } = 1f;
+        [field: SerializeField] public int fontSize { get; set; }
+    }
+}
