@@ -80,7 +80,8 @@ public class LevelInvaders : MonoBehaviour {
     }
 
     void CheckInvadersStatus() {
-        if (InvadersDestroyed.Count >= SpaceInvaders.Count) {
+        // Every shot invader must have exploded, so the last explosion alone fires the event.
+        if (InvadersDestroyed.Count >= SpaceInvaders.Count && !SpaceInvaders.Exists(invader => invader.activeSelf)) {
             OnAllInvadersDestroyed.Invoke();
         }
     }
