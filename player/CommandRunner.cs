@@ -1,5 +1,4 @@
-// player/ does the engine's part: runs the scenes frame by frame on typed commands, passing the
-// player's keys, clicks and touches in as input and reporting what is on screen.
+// Runs the scenes frame by frame on typed commands: keys, clicks and touches in, what is on screen out.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -102,19 +101,13 @@ public class CommandRunner
 
     static float Number(string[] words, int index)
     {
-        float value = 0f;
-        if (index < words.Length)
-        {
-            float.TryParse(words[index], NumberStyles.Float, CultureInfo.InvariantCulture, out value);
-        }
-        return value;
+        float value;
+        return index < words.Length && Parse(words[index], out value) ? value : 0f;
     }
-
-    // ---- click ----
 
     void Click(string[] words, StringBuilder output)
     {
-        // A trailing "x y z" is a local point on the object; the rest is its name.
+        // A trailing "x y z" is a local point on the object.
         Vector3? local = null;
         int nameEnd = words.Length;
         float x, y, z;
@@ -152,7 +145,7 @@ public class CommandRunner
 
     public static GameObject FindActive(string name)
     {
-        foreach (Transform transform in UnityEngine.Object.FindObjectsOfType<Transform>())
+        foreach (Transform transform in All<Transform>())
         {
             if (transform.gameObject.name == name && transform.gameObject.activeInHierarchy)
             {
@@ -171,7 +164,7 @@ public class CommandRunner
         {
             return main;
         }
-        foreach (Camera camera in UnityEngine.Object.FindObjectsOfType<Camera>())
+        foreach (Camera camera in All<Camera>())
         {
             if (camera.isActiveAndEnabled && (camera.cullingMask & bit) != 0)
             {
@@ -180,8 +173,6 @@ public class CommandRunner
         }
         return null;
     }
-
-    // ---- touches ----
 
     static Vector2 Centre
     {
@@ -235,8 +226,6 @@ public class CommandRunner
         Frames(1);
     }
 
-    // ---- look and screen texts ----
-
     /// <summary>A line per active object that shows something (renderer, light, text, voxels), or only NAME and its children.</summary>
     public static void Look(string name, StringBuilder output)
     {
@@ -251,19 +240,24 @@ public class CommandRunner
             }
             root = found.transform;
         }
-        List<GameObject> shown = new List<GameObject>();
-        foreach (Component component in Shows())
+        List<Component> shows = new List<Component>();
+        shows.AddRange(All<Camera>().Where(c => c.enabled));
+        shows.AddRange(All<Renderer>().Where(r => r.enabled));
+        shows.AddRange(All<Light>().Where(l => l.enabled));
+        shows.AddRange(All<Text>().Where(t => t.enabled && t.text.Length > 0));
+        shows.AddRange(All<Volume>().Where(v => ActiveVoxels(v) > 0));
+        foreach (GameObject gameObject in shows.Select(c => c.gameObject).Distinct())
         {
-            GameObject gameObject = component.gameObject;
-            if (!shown.Contains(gameObject) && (root == null || IsUnder(gameObject.transform, root)))
+            if (root == null || IsUnder(gameObject.transform, root))
             {
-                shown.Add(gameObject);
+                output.AppendLine(Describe(gameObject));
             }
         }
-        foreach (GameObject gameObject in shown)
-        {
-            output.AppendLine(Describe(gameObject));
-        }
+    }
+
+    static T[] All<T>() where T : UnityEngine.Object
+    {
+        return UnityEngine.Object.FindObjectsOfType<T>();
     }
 
     static bool IsUnder(Transform transform, Transform root)
@@ -278,57 +272,16 @@ public class CommandRunner
         return false;
     }
 
-    static IEnumerable<Component> Shows()
-    {
-        foreach (Camera camera in UnityEngine.Object.FindObjectsOfType<Camera>())
-        {
-            if (camera.enabled)
-            {
-                yield return camera;
-            }
-        }
-        foreach (Renderer renderer in UnityEngine.Object.FindObjectsOfType<Renderer>())
-        {
-            if (renderer.enabled)
-            {
-                yield return renderer;
-            }
-        }
-        foreach (Light light in UnityEngine.Object.FindObjectsOfType<Light>())
-        {
-            if (light.enabled)
-            {
-                yield return light;
-            }
-        }
-        foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
-        {
-            if (text.enabled && text.text.Length > 0)
-            {
-                yield return text;
-            }
-        }
-        foreach (Volume volume in UnityEngine.Object.FindObjectsOfType<Volume>())
-        {
-            if (ActiveVoxels(volume) > 0)
-            {
-                yield return volume;
-            }
-        }
-    }
-
     static string Describe(GameObject gameObject)
     {
-        Vector3 p = gameObject.transform.position;
-        StringBuilder line = new StringBuilder();
-        line.Append(gameObject.name).Append(" at ").Append(F(p.x)).Append(", ").Append(F(p.y)).Append(", ").Append(F(p.z));
-        Vector3 s = gameObject.transform.lossyScale;
-        line.Append(" size ").Append(F(s.x)).Append(" x ").Append(F(s.y)).Append(" x ").Append(F(s.z));
+        Transform transform = gameObject.transform;
+        StringBuilder line = new StringBuilder(gameObject.name);
+        line.Append(" at ").Append(F(transform.position, ", "));
+        line.Append(" size ").Append(F(transform.lossyScale, " x "));
         Camera camera = gameObject.GetComponent<Camera>();
         if (camera != null && camera.enabled)
         {
-            Vector3 f = gameObject.transform.forward;
-            line.Append(" camera looking ").Append(F(f.x)).Append(", ").Append(F(f.y)).Append(", ").Append(F(f.z));
+            line.Append(" camera looking ").Append(F(transform.forward, ", "));
         }
         Renderer renderer = gameObject.GetComponent<Renderer>();
         if (renderer != null && renderer.enabled && renderer.sharedMaterial != null)
@@ -384,6 +337,11 @@ public class CommandRunner
         return text == "-0" ? "0" : text;
     }
 
+    static string F(Vector3 v, string separator)
+    {
+        return F(v.x) + separator + F(v.y) + separator + F(v.z);
+    }
+
     static string ColourText(Color color)
     {
         return "(" + F(color.r) + ", " + F(color.g) + ", " + F(color.b) + (color.a < 1f ? ", " + F(color.a) : "") + ")";
@@ -398,14 +356,14 @@ public class CommandRunner
         {
             line.Append(" level \"").Append(levelChanger.HUDLevelName.text).Append('"');
         }
-        foreach (GameTag tag in UnityEngine.Object.FindObjectsOfType<GameTag>())
+        foreach (GameTag tag in All<GameTag>())
         {
             if (tag.Text != null)
             {
                 line.Append(" | tag \"").Append(tag.Text.text).Append('"');
             }
         }
-        foreach (Keypad keypad in UnityEngine.Object.FindObjectsOfType<Keypad>())
+        foreach (Keypad keypad in All<Keypad>())
         {
             if (keypad.Screen != null)
             {

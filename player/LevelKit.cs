@@ -1,13 +1,20 @@
-// Small helpers that build the game scene's levels as the scene file would hold them: blank boxes for art,
+// Helpers that build scene objects as the scene files would hold them: blank boxes for art, options,
 // togglers with their states, rules, solve steps, voxel volumes and particle emitters.
 using System;
+using System.Collections.Generic;
+using PicaVoxel;
 using UnityEngine;
 using UnityEngine.Events;
-using PicaVoxel;
+using UnityEngine.UI;
 
 public static class LevelKit
 {
     public static readonly Vector3 TagOffset = new Vector3(0, 1.5f, 0);
+
+    public static int UILayer
+    {
+        get { return LayerMask.NameToLayer("UI"); }
+    }
 
     public static AnimationCurve Curve()
     {
@@ -22,17 +29,20 @@ public static class LevelKit
         return gameObject;
     }
 
-    /// <summary>
-    /// A blank box: scaled to size, with its own material of the given colour and a box collider.
-    /// </summary>
-    public static GameObject Box(string name, Transform parent, Vector3 localPosition, Vector3 size, Color color, bool collider = true)
+    public static Material Mat(Color color)
+    {
+        Material material = new Material();
+        material.color = color;
+        return material;
+    }
+
+    /// <summary>A blank box: scaled to size, with its own material and, optionally, a box collider.</summary>
+    public static GameObject Box(string name, Transform parent, Vector3 localPosition, Vector3 size, Color color, bool collider = true, int layer = 0)
     {
         GameObject box = Empty(name, parent, localPosition);
+        box.layer = layer;
         box.transform.localScale = size;
-        Material material = new Material();
-        material.name = name;
-        material.color = color;
-        box.AddComponent<MeshRenderer>().sharedMaterial = material;
+        box.AddComponent<MeshRenderer>().sharedMaterial = Mat(color);
         if (collider)
         {
             box.AddComponent<BoxCollider>();
@@ -43,6 +53,28 @@ public static class LevelKit
     public static Material MaterialOf(GameObject gameObject)
     {
         return gameObject.GetComponent<MeshRenderer>().sharedMaterial;
+    }
+
+    /// <summary>A UI-layer box clicked through MenuOptionsClicker.</summary>
+    public static MenuOption Option(string name, Transform parent, Vector3 localPosition, Vector3 size)
+    {
+        MenuOption option = Box(name, parent, localPosition, size, new Color(0.25f, 0.45f, 0.8f), true, UILayer).AddComponent<MenuOption>();
+        option.OverColor = new Color(1f, 0.8f, 0.2f);
+        option.DisabledMaterial = Mat(new Color(0.3f, 0.3f, 0.3f));
+        option.OnOver.AddListener(() => option.TweenMaterial(1f));
+        option.OnOut.AddListener(() => option.TweenMaterial(0f));
+        return option;
+    }
+
+    public static Text Label(string name, Transform parent, Vector3 screenPosition, string text)
+    {
+        GameObject gameObject = new GameObject(name, typeof(RectTransform));
+        gameObject.transform.SetParent(parent, false);
+        gameObject.transform.position = screenPosition;
+        Text label = gameObject.AddComponent<Text>();
+        label.text = text;
+        label.raycastTarget = false;
+        return label;
     }
 
     public static Light Lamp(string name, Transform parent, Vector3 localPosition, float intensity)
@@ -60,9 +92,7 @@ public static class LevelKit
         return toggler;
     }
 
-    /// <summary>
-    /// A toggler the player clicks: the object goes on the Interactable layer with a TogglerTrigger.
-    /// </summary>
+    /// <summary>A toggler the player clicks: Interactable layer and a TogglerTrigger.</summary>
     public static StateToggler Clickable(GameObject gameObject, string id, params ObjectState[] states)
     {
         StateToggler toggler = Toggler(gameObject, id, states);
@@ -88,9 +118,7 @@ public static class LevelKit
         return trigger;
     }
 
-    /// <summary>
-    /// A state with its changes sorted by kind; a HUD message becomes the state's message.
-    /// </summary>
+    /// <summary>A state with its changes sorted by kind; a HUD message becomes the state's message.</summary>
     public static ObjectState State(string id, UnityAction customFunction, params ObjectStateChange[] changes)
     {
         ObjectState state = new ObjectState();
@@ -99,21 +127,24 @@ public static class LevelKit
         {
             state.CustomFunction.AddListener(customFunction);
         }
-        state.Transforms = Array.ConvertAll(Array.FindAll(changes, c => c is ObjectStateTransform), c => (ObjectStateTransform)c);
-        state.Lights = Array.ConvertAll(Array.FindAll(changes, c => c is ObjectStateLight), c => (ObjectStateLight)c);
-        state.Physics = Array.ConvertAll(Array.FindAll(changes, c => c is ObjectStatePhysics), c => (ObjectStatePhysics)c);
-        state.Particles = Array.ConvertAll(Array.FindAll(changes, c => c is ObjectStateParticles), c => (ObjectStateParticles)c);
-        ObjectStateChange message = Array.Find(changes, c => c is ObjectStateHUDMessage);
-        if (message != null)
+        state.Transforms = OfKind<ObjectStateTransform>(changes);
+        state.Lights = OfKind<ObjectStateLight>(changes);
+        state.Physics = OfKind<ObjectStatePhysics>(changes);
+        state.Particles = OfKind<ObjectStateParticles>(changes);
+        ObjectStateHUDMessage[] messages = OfKind<ObjectStateHUDMessage>(changes);
+        if (messages.Length > 0)
         {
-            state.HUDMessage = (ObjectStateHUDMessage)message;
+            state.HUDMessage = messages[0];
         }
         return state;
     }
 
-    /// <summary>
-    /// Position (a zero one leaves it alone) and rotation, eased over the duration.
-    /// </summary>
+    static T[] OfKind<T>(ObjectStateChange[] changes) where T : ObjectStateChange
+    {
+        return Array.ConvertAll(Array.FindAll(changes, c => c is T), c => (T)c);
+    }
+
+    /// <summary>Position (a zero one leaves it alone) and rotation, eased over the duration.</summary>
     public static ObjectStateTransform Move(Transform transform, Vector3 position, Vector3 rotation, float duration = 0.3f)
     {
         return new ObjectStateTransform { Transform = transform, Position = position, Rotation = rotation, Duration = duration, Curve = Curve() };
@@ -134,9 +165,9 @@ public static class LevelKit
         return new ObjectStatePhysics { RigidBody = body, IsKinematic = !isFree, UseGravity = isFree };
     }
 
-    public static ObjectStateParticles Particles(PrefabParticleEmitter emitter, bool isOn, int number = 0)
+    public static ObjectStateParticles Particles(PrefabParticleEmitter emitter, bool isOn)
     {
-        return new ObjectStateParticles { Emitter = emitter, IsOn = isOn, numberToEmit = number };
+        return new ObjectStateParticles { Emitter = emitter, IsOn = isOn };
     }
 
     public static ObjectStateHUDMessage Message(GameObject gameObject, string message)
@@ -158,10 +189,7 @@ public static class LevelKit
         return rule;
     }
 
-    /// <summary>
-    /// "from -> to": when the toggler is in state from (and the other conditions hold), set state to with
-    /// its audio, then run also.
-    /// </summary>
+    /// <summary>In state from (and the conditions hold), a click sets state to with its audio, then runs also.</summary>
     public static StateChanger Flip(StateToggler toggler, string from, string to, UnityAction also = null, params StateCondition[] conditions)
     {
         StateChanger rule = Rule(toggler, () => toggler.SetStateWithAudio(to), When(toggler, from));
@@ -173,14 +201,17 @@ public static class LevelKit
         return rule;
     }
 
+    public static StateChanger[] Flips(StateToggler toggler, string a, string b)
+    {
+        return new[] { Flip(toggler, a, b), Flip(toggler, b, a) };
+    }
+
     public static AutoTrigger Step(StateToggler toggler, float delay = 0)
     {
         return new AutoTrigger { Description = toggler.Id, Object = toggler, Delay = delay };
     }
 
-    /// <summary>
-    /// A level object 60 units along +x per index, with its music for the crossfade.
-    /// </summary>
+    /// <summary>A level 60 units along +x per index, with its music for the crossfade.</summary>
     public static Level NewLevel(Transform root, int index, string id, string displayName)
     {
         GameObject gameObject = Empty("Level " + displayName, root, new Vector3(60 * index, 0, 0));
@@ -191,7 +222,7 @@ public static class LevelKit
         Level level = gameObject.AddComponent<Level>();
         level.LevelId = id;
         level.DisplayName = displayName;
-        level.States = new System.Collections.Generic.List<StateChanger>();
+        level.States = new List<StateChanger>();
         return level;
     }
 
@@ -209,9 +240,7 @@ public static class LevelKit
         return emitter;
     }
 
-    /// <summary>
-    /// A voxel volume whose voxels, frame by frame, come from paint (null leaves a voxel empty).
-    /// </summary>
+    /// <summary>A voxel volume whose voxels, frame by frame, come from paint (null leaves a voxel empty).</summary>
     public static Volume Voxels(GameObject gameObject, int xSize, int ySize, int zSize, float voxelSize, int frames, Func<int, int, int, int, Color?> paint)
     {
         Volume volume = gameObject.AddComponent<Volume>();
@@ -239,5 +268,11 @@ public static class LevelKit
             }
         }
         return volume;
+    }
+
+    /// <summary>A one-voxel-deep, one-colour volume whose '#' cells (top row first) are voxels.</summary>
+    public static Volume Voxels(GameObject gameObject, float voxelSize, Color color, params string[] rows)
+    {
+        return Voxels(gameObject, rows[0].Length, rows.Length, 1, voxelSize, 1, (f, x, y, z) => rows[rows.Length - 1 - y][x] == '#' ? color : (Color?)null);
     }
 }

@@ -1,7 +1,5 @@
-// Builds the game scene's levels as the scene file would hold them: each level's objects (blank boxes for
-// art), togglers with their states, rules, solve steps, level script wiring and the way on to the next level.
-//
-// Typed commands that play each level through to the next (`click NAME [x y z]` aims at a local point):
+// The game scene's levels: objects, togglers, rules, solve steps and the way on to the next level.
+// Commands that play each level through (`click NAME [x y z]` aims at a local point):
 //  1 bedroom:  click BedroomLamp / wait 0.5 / click BedroomDoor / wait 2
 //              (clicking elsewhere in the dark shows the hint; the door alone says it is too dark)
 //  2 kitchen:  click KitchenTap / wait 2 / click KitchenMop / wait 2
@@ -45,9 +43,6 @@ public static class Levels
 
     static LevelContext context;
 
-    /// <summary>
-    /// Levels in play order, 60 units apart along +x from root.
-    /// </summary>
     public static Level[] Build(Transform root, LevelContext levelContext)
     {
         context = levelContext;
@@ -107,8 +102,7 @@ public static class Levels
         bedroom.GameTagTrigger = TagTrigger(Box("BedroomHint", t, new Vector3(0, 0.05f, -1.5f), new Vector3(2, 0.1f, 1), Grey, false),
             "It's pitch dark. Where is that lamp?");
 
-        level.States.Add(Flip(lamp, "off", "on"));
-        level.States.Add(Flip(lamp, "on", "off"));
+        level.States.AddRange(Flips(lamp, "off", "on"));
         level.States.Add(Flip(door, "closed", "open", null, When(lamp, "on", "Too dark to find the handle. Turn on the lamp first.")));
         level.SolveSteps.Add(Step(lamp));
         level.SolveSteps.Add(Step(door));
@@ -148,8 +142,7 @@ public static class Levels
             State("mopping", () => { kitchen.HideWetFloor(); GoTo(next); },
                 Move(mopBox.transform, new Vector3(0, 1, -0.5f), new Vector3(0, 0, 30), 0.5f)));
 
-        level.States.Add(Flip(tap, "off", "on"));
-        level.States.Add(Flip(tap, "on", "off"));
+        level.States.AddRange(Flips(tap, "off", "on"));
         level.States.Add(Flip(mop, "standing", "mopping", null, When(tap, "on", "The floor is dry. Nothing to mop yet.")));
         level.SolveSteps.Add(Step(tap, 1.8f));
         level.SolveSteps.Add(Step(mop));
@@ -161,7 +154,7 @@ public static class Levels
         Transform t = level.transform;
         Box("GardensLawn", t, new Vector3(0, -0.1f, 0), new Vector3(12, 0.2f, 6), Leaf, false);
 
-        // A 5x6x1 tree: frame 0 with three apples on its face, frame 1 blossoming, frame 2 the summer tree.
+        // Frame 0 with three apples, 1 blossoming, 2 the summer tree.
         GameObject treeObject = Empty("GardensTree", t, new Vector3(-2.5f, 0, 0));
         Volume volume = Voxels(treeObject, 5, 6, 1, 1, 3, (frame, x, y, z) =>
         {
@@ -216,11 +209,9 @@ public static class Levels
         gardens.OnPickedAllApples.AddListener(() => tree.SetState("summer"));
 
         level.States.Add(Flip(tree, "apples", "summer"));
-        level.States.Add(Flip(clock, "hanging", "fall"));
-        level.States.Add(Flip(clock, "fall", "hanging"));
+        level.States.AddRange(Flips(clock, "hanging", "fall"));
         level.States.Add(Flip(leg, "visible", "found"));
-        level.States.Add(Flip(plantToggler, "small", "grown"));
-        level.States.Add(Flip(plantToggler, "grown", "small"));
+        level.States.AddRange(Flips(plantToggler, "small", "grown"));
         level.States.Add(Rule(null, gardens.UpdateWritsLegState));
         level.SolveSteps.Add(Step(tree));
         level.OnLevelReset.AddListener(gardens.ResetApples);
@@ -229,13 +220,12 @@ public static class Levels
     static LevelColours Colours(Level level, Level next)
     {
         Transform t = level.transform;
-        // LevelColours first, so its Awake picks the password before the machines' Awake reads it.
+        // LevelColours first: its Awake picks the password the machines read.
         LevelColours colours = level.gameObject.AddComponent<LevelColours>();
         LevelColoursSecret secret = level.gameObject.AddComponent<LevelColoursSecret>();
         colours.DefaultPassword = "rgb";
         colours.Passwords = new ColourPassword[] {
-            new ColourPassword("rgb", "Red, green, blue."), new ColourPassword("gbr", "Green, blue, red."),
-            new ColourPassword("brg", "Blue, red, green.") };
+            new ColourPassword("rgb", "Red, green, blue.") };
         colours.IndicatorMaterial = MaterialOf(Box("ColoursIndicator", t, new Vector3(0, 4, 1.5f), new Vector3(1.5f, 1, 0.2f), Color.black, false));
         Material target = MaterialOf(Box("ColoursTarget", t, new Vector3(0, 5.2f, 1.5f), new Vector3(1.5f, 1, 0.2f), Color.black, false));
         colours.OnCombinedColourSelected.AddListener(c => target.color = c);
@@ -292,7 +282,7 @@ public static class Levels
         secret.OnMatch.AddListener(() => secretLamp.SetState("on"));
         secret.OnMismatch.AddListener(() => secretLamp.SetState("off"));
 
-        // Runs after the valve's rule on every click: all three lamps lit means every colour matches.
+        // All three lamps lit: every colour matches.
         level.States.Add(Rule(null, () => GoTo(next), allLit.ToArray()));
         int[] clicks = { 1, 2, 2 };
         for (int i = 0; i < 3; i++)
@@ -395,7 +385,7 @@ public static class Levels
                 State("down", null, Move(leverBox.transform, Vector3.zero, new Vector3(0, 0, 40), 0.15f)));
         }
 
-        // Combinations first: the hallway's Awake picks one of its sibling components.
+        // Combinations first: the hallway's Awake picks one.
         AddCombination(level.gameObject, "Pull lever 1 and lever 4.", new[] { floors[0], floors[1] }, null, null, new[] { floors[2] }, null);
         AddCombination(level.gameObject, "Pull levers 2, 3 and 5.", null, new[] { floors[0] }, new[] { floors[1] }, null, new[] { floors[2] });
         AddCombination(level.gameObject, "Pull levers 3 and 5.", null, null, new[] { floors[0], floors[2] }, null, new[] { floors[1] });
@@ -416,7 +406,6 @@ public static class Levels
             StateToggler l = lever;
             level.States.Add(Flip(l, "up", "down", () => hallway.Toggle(l)));
             level.States.Add(Flip(l, "down", "up", () => hallway.Toggle(l)));
-            // Any combination is solved by pulling every lever once, in order.
             level.SolveSteps.Add(Step(l));
         }
         level.OnLevelReset.AddListener(() =>
@@ -466,7 +455,7 @@ public static class Levels
         invaders.OnAllInvadersDestroyed.AddListener(() => GoTo(next));
         level.OnLevelReset.AddListener(invaders.Reset);
 
-        // Auto-solve only: the arcade's coin slot counts the game as won.
+        // Auto-solve only.
         StateToggler coin = Toggler(Box("InvadersCoinSlot", t, new Vector3(4, 0.5f, -1), new Vector3(0.4f, 0.6f, 0.2f), Color.yellow, false), "invaders-coin",
             State("idle", null), State("won", () => GoTo(next)));
         level.States.Add(Flip(coin, "idle", "won"));
@@ -511,8 +500,7 @@ public static class Levels
                 Message(tomeBox, "Click. Something opened somewhere.")));
 
         level.States.Add(Rule(computer, () => { computer.SetStateWithAudio("on"); generator.ShowKeypad(); }));
-        level.States.Add(Flip(tome, "in", "pulled"));
-        level.States.Add(Flip(tome, "pulled", "in"));
+        level.States.AddRange(Flips(tome, "in", "pulled"));
         level.SolveSteps.Add(Step(computer, 1));
         level.SolveSteps.Add(new AutoTrigger { Description = "keypad", SolveKeypad = true });
     }
@@ -537,8 +525,7 @@ public static class Levels
         vents.OnSecretFound.AddListener(() => note.SetState("found"));
         vents.OnSecretNotFound.AddListener(() => note.SetState("nothing"));
 
-        level.States.Add(Flip(grate, "closed", "open"));
-        level.States.Add(Flip(grate, "open", "closed"));
+        level.States.AddRange(Flips(grate, "closed", "open"));
         level.SolveSteps.Add(Step(grate));
     }
 }

@@ -1,5 +1,5 @@
 /// <summary>
-/// The four sides the camera can look at a level from, in clockwise order.
+/// The four sides of a level, clockwise.
 /// </summary>
 public enum CameraControlOrientations
 {

@@ -2,8 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// A message over a target object: it grows in, stays TimeVisible seconds, shrinks out and
-/// destroys itself, with timings and curves from GameTags.singleton.
+/// A message over an object: grows in, stays, shrinks out, with timings from GameTags.
 /// </summary>
 public class GameTag : MonoBehaviour
 {
@@ -23,14 +22,12 @@ public class GameTag : MonoBehaviour
     private bool hasShown;
 
     /// <summary>
-    /// On a tag that is already up this changes the message and restarts its visible time; a tag
-    /// still growing in keeps growing, a shrinking one returns to fully shown.
+    /// On a tag already up, changes the message and restarts its visible time.
     /// </summary>
     public void Show(GameObject target, string message, Vector3 displayOffset)
     {
         this.target = target;
         this.displayOffset = displayOffset;
-
         if (Text != null)
         {
             Text.text = message;
@@ -39,7 +36,6 @@ public class GameTag : MonoBehaviour
         {
             Debug.LogWarning("No text attached to game tag: " + gameObject);
         }
-
         if (!hasShown)
         {
             hasShown = true;
@@ -53,7 +49,6 @@ public class GameTag : MonoBehaviour
             phaseTime = 0f;
             transform.localScale = Vector3.one;
         }
-
         UpdatePosition();
     }
 
@@ -61,26 +56,21 @@ public class GameTag : MonoBehaviour
     {
         GameTags tags = GameTags.singleton;
         phaseTime += Time.deltaTime;
-
-        // Time left over from a finished phase carries into the next one.
         if (phase == Phase.Showing && phaseTime >= tags.ShowDuration)
         {
             phaseTime -= tags.ShowDuration;
             phase = Phase.Visible;
         }
-
         if (phase == Phase.Visible && phaseTime >= tags.TimeVisible)
         {
             phaseTime -= tags.TimeVisible;
             phase = Phase.Hiding;
         }
-
         if (phase == Phase.Hiding && phaseTime >= tags.HideDuration)
         {
             Destroy(gameObject);
             return;
         }
-
         float scale = 1f;
         if (phase == Phase.Showing)
         {
@@ -90,7 +80,6 @@ public class GameTag : MonoBehaviour
         {
             scale = tags.HideCurve.Evaluate(phaseTime / tags.HideDuration);
         }
-
         transform.localScale = Vector3.one * scale;
         UpdatePosition();
     }

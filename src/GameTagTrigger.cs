@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// A clickable object's game tag message, shown over it by PlayerController.
+/// A clickable object's game tag message.
 /// </summary>
 public class GameTagTrigger : MonoBehaviour
 {

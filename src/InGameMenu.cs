@@ -22,10 +22,8 @@ public class InGameMenu : MonoBehaviour
             Debug.LogWarning("No menu attached to InGameMenu: " + gameObject);
             return;
         }
-
         bool isShowing = !Menu.activeSelf;
         Menu.SetActive(isShowing);
-
         if (isShowing)
         {
             PlayerController.singleton.DisableInput();

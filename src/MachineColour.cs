@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// One colour of LevelColoursMachine's cycle; Id is what the machine compares with its target.
+/// One colour of LevelColoursMachine's cycle.
 /// </summary>
 [Serializable]
 public class MachineColour

@@ -4,8 +4,7 @@ using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// A level rule: a click on Object (or any run of the level when Object is null) invokes OnRun
-/// when every condition holds.
+/// A level rule: a click on Object (any click when null) runs OnRun if all conditions hold.
 /// </summary>
 [Serializable]
 public class StateChanger
@@ -25,13 +24,9 @@ public class StateChanger
         }
     }
 
-    /// <summary>
-    /// Failed conditions are added to failedConditions in order; OnRun is invoked only when none fails.
-    /// </summary>
     public bool Run(List<StateCondition> failedConditions)
     {
         bool allMet = true;
-
         for (int i = 0; i < Conditions.Count; i++)
         {
             if (!Conditions[i].IsMet())
@@ -40,12 +35,10 @@ public class StateChanger
                 failedConditions.Add(Conditions[i]);
             }
         }
-
         if (allMet)
         {
             OnRun.Invoke();
         }
-
         return allMet;
     }
 }

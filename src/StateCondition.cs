@@ -2,8 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Holds when Object's current state has the id State. ErrorMessage and ErrorOffset are shown in
-/// a game tag over the clicked object when it fails.
+/// Holds when Object is in State; else ErrorMessage is shown over the clicked object.
 /// </summary>
 [Serializable]
 public class StateCondition
@@ -15,12 +14,7 @@ public class StateCondition
 
     public bool IsMet()
     {
-        if (Object == null)
-        {
-            return false;
-        }
-
-        ObjectState currentState = Object.GetState();
+        ObjectState currentState = Object != null ? Object.GetState() : null;
         return currentState != null && currentState.Id == State;
     }
 }

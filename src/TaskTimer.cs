@@ -14,9 +14,6 @@ public class TaskTimer : MonoBehaviour
     private float elapsed;
     private bool startedThisFrame;
 
-    /// <summary>
-    /// Starting again while waiting restarts the wait.
-    /// </summary>
     public void StartTimer()
     {
         elapsed = 0;
@@ -36,7 +33,6 @@ public class TaskTimer : MonoBehaviour
         {
             return;
         }
-
         if (startedThisFrame)
         {
             startedThisFrame = false;
@@ -45,7 +41,6 @@ public class TaskTimer : MonoBehaviour
         {
             elapsed += Time.deltaTime;
         }
-
         if (elapsed >= Delay)
         {
             RunTrigger();

@@ -2,9 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.Events;
 
-/// <summary>
-/// Subclassed so an event carrying the progress can be serialized.
-/// </summary>
 [Serializable]
 public class TweenerProgressEvent : UnityEvent<float> { }
 
@@ -19,7 +16,7 @@ public class TweenerEvents
 }
 
 /// <summary>
-/// Runs a progress from 0 to 1 (or back) over Duration along Curve and reports it through Events.
+/// Runs a progress from 0 to 1 (or back) over Duration along Curve.
 /// </summary>
 public class Tweener : MonoBehaviour
 {
@@ -59,7 +56,6 @@ public class Tweener : MonoBehaviour
         {
             return;
         }
-
         if (startedThisFrame)
         {
             startedThisFrame = false;
@@ -68,18 +64,14 @@ public class Tweener : MonoBehaviour
         {
             elapsed += Time.deltaTime;
         }
-
         float t = Duration > 0 ? Mathf.Clamp01(elapsed / Duration) : 1f;
         float progress = isReverse ? 1f - t : t;
         bool isFinished = t >= 1;
-
         if (isFinished)
         {
             IsPlaying = false;
         }
-
-        Events.OnProgressUpdate.Invoke(Evaluate(progress));
-
+        Events.OnProgressUpdate.Invoke(Evaluate(Curve, progress));
         if (isFinished)
         {
             if (isReverse)
@@ -96,13 +88,8 @@ public class Tweener : MonoBehaviour
     /// <summary>
     /// A missing or empty curve is linear.
     /// </summary>
-    private float Evaluate(float progress)
+    public static float Evaluate(AnimationCurve curve, float t)
     {
-        if (Curve == null || Curve.length == 0)
-        {
-            return progress;
-        }
-
-        return Curve.Evaluate(progress);
+        return curve == null || curve.length == 0 ? t : curve.Evaluate(t);
     }
 }

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The camera that draws UI objects such as the keypad. While IsUIActive, PlayerController leaves
-/// toggler keys, clicks and camera input alone.
+/// The camera that draws UI objects such as the keypad.
 /// </summary>
 public class UICamera : MonoBehaviour
 {
@@ -17,7 +16,6 @@ public class UICamera : MonoBehaviour
     void Awake()
     {
         singleton = this;
-
         if (Camera == null)
         {
             Debug.LogWarning("No camera attached to UICamera: " + gameObject);
@@ -30,8 +28,7 @@ public class UICamera : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the backdrop just behind the target as the UI camera sees it, facing the camera, so
-    /// the game behind the UI is out of focus.
+    /// Shows the backdrop just behind the target, facing the camera.
     /// </summary>
     public void FocusOn(Transform target)
     {
@@ -40,10 +37,8 @@ public class UICamera : MonoBehaviour
             Debug.LogWarning("No backdrop attached to UICamera: " + gameObject);
             return;
         }
-
-        Transform cameraTransform = Camera.transform;
-        Backdrop.transform.position = target.position + cameraTransform.forward * BackdropDistance;
-        Backdrop.transform.rotation = cameraTransform.rotation;
+        Backdrop.transform.position = target.position + Camera.transform.forward * BackdropDistance;
+        Backdrop.transform.rotation = Camera.transform.rotation;
         Backdrop.SetActive(true);
     }
 

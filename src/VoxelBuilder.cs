@@ -4,13 +4,12 @@ using UnityEngine.Events;
 using PicaVoxel;
 
 /// <summary>
-/// Builds the Volume on its object in row by row, bottom up, and takes it away top down.
+/// Builds its Volume in row by row, bottom up, and takes it away top down.
 /// </summary>
 public class VoxelBuilder : MonoBehaviour
 {
     public float BuildDuration = 1f;
 
-    [Header("Events")]
     public UnityEvent OnShown = new UnityEvent();
     public UnityEvent OnHidden = new UnityEvent();
 
@@ -20,7 +19,7 @@ public class VoxelBuilder : MonoBehaviour
     private List<PicaVoxelPoint>[] rows = new List<PicaVoxelPoint>[0];
     private bool isInitialised;
 
-    // Rows built so far, as a fraction; rowsOn is how many rows are currently turned on.
+    // Rows built so far, as a fraction, and rows turned on.
     private float progress;
     private int rowsOn;
 
@@ -28,9 +27,7 @@ public class VoxelBuilder : MonoBehaviour
     private bool startedThisFrame;
     private bool isChangingActiveState;
 
-    /// <summary>
-    /// The voxels that are on when the object wakes are its shape.
-    /// </summary>
+    // The voxels on at wake-up are the shape.
     void Awake()
     {
         Init();
@@ -43,14 +40,12 @@ public class VoxelBuilder : MonoBehaviour
             return;
         }
         isInitialised = true;
-
         volume = GetComponent<Volume>();
         if (volume == null)
         {
             Debug.LogWarning("VoxelBuilder has no Volume on " + gameObject.name);
             return;
         }
-
         rows = new List<PicaVoxelPoint>[volume.YSize];
         for (int y = 0; y < volume.YSize; y++)
         {
@@ -67,15 +62,11 @@ public class VoxelBuilder : MonoBehaviour
                 }
             }
         }
-
         progress = rows.Length;
         rowsOn = rows.Length;
     }
 
-    /// <summary>
-    /// Activated by someone else while not visible, it builds itself in. A build or take-away
-    /// interrupted by a deactivation simply carries on.
-    /// </summary>
+    // Activated by someone else while hidden, it builds itself in.
     void OnEnable()
     {
         if (!isChangingActiveState && !IsVisible && !isAnimating)
@@ -90,24 +81,18 @@ public class VoxelBuilder : MonoBehaviour
         {
             return;
         }
-
         IsVisible = true;
-
-        // A hidden object, or one just activated by someone else, starts empty; one being taken
-        // away turns back from where it is.
+        // One being taken away turns back from where it is; others start empty.
         bool startEmpty = !gameObject.activeSelf || !isAnimating;
         if (!gameObject.activeSelf)
         {
             SetActive(true);
         }
-
         Init();
-
         if (startEmpty)
         {
             progress = 0;
         }
-
         ApplyRows();
         StartAnimation();
     }
@@ -118,13 +103,10 @@ public class VoxelBuilder : MonoBehaviour
         {
             return;
         }
-
         IsVisible = false;
         Init();
-
         if (!gameObject.activeInHierarchy)
         {
-            // Nothing runs on an inactive object, so it is taken away at once.
             progress = 0;
             ApplyRows();
             isAnimating = false;
@@ -132,7 +114,6 @@ public class VoxelBuilder : MonoBehaviour
             OnHidden.Invoke();
             return;
         }
-
         StartAnimation();
     }
 
@@ -148,9 +129,7 @@ public class VoxelBuilder : MonoBehaviour
         {
             return;
         }
-
         float target = IsVisible ? rows.Length : 0;
-
         if (startedThisFrame)
         {
             startedThisFrame = false;
@@ -163,13 +142,10 @@ public class VoxelBuilder : MonoBehaviour
         {
             progress = Mathf.MoveTowards(progress, target, Time.deltaTime * rows.Length / BuildDuration);
         }
-
         ApplyRows();
-
         if (progress == target)
         {
             isAnimating = false;
-
             if (IsVisible)
             {
                 OnShown.Invoke();
@@ -182,25 +158,19 @@ public class VoxelBuilder : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Turns the shape's rows on below the progress and off above it.
-    /// </summary>
     private void ApplyRows()
     {
         int targetRowsOn = Mathf.Clamp(Mathf.FloorToInt(progress), 0, rows.Length);
-
         if (volume == null)
         {
             rowsOn = targetRowsOn;
             return;
         }
-
         while (rowsOn < targetRowsOn)
         {
             SetRowState(rowsOn, VoxelState.Active);
             rowsOn++;
         }
-
         while (rowsOn > targetRowsOn)
         {
             rowsOn--;
