@@ -1,33 +1,30 @@
 // Stand-in for Unity Standard Assets' CrossPlatformInputManager: virtual axes set by scripts, else the engine's input axes.
 using System.Collections.Generic;
 
-namespace UnityStandardAssets.CrossPlatformInput
+namespace UnityStandardAssets.CrossPlatformInput;
+
+public static class CrossPlatformInputManager
 {
-    public static class CrossPlatformInputManager
+    private static readonly Dictionary<string, float> virtualAxes = new Dictionary<string, float>();
+
+    public static void SetAxis(string name, float value)
     {
-        private static readonly Dictionary<string, float> virtualAxes = new Dictionary<string, float>();
+        virtualAxes[name] = value;
+    }
 
-        public static void SetAxis(string name, float value)
+    // A name set by SetAxis reads that value; others read UnityEngine.Input's axis.
+    public static float GetAxis(string name)
+    {
+        float value;
+        if (virtualAxes.TryGetValue(name, out value))
         {
-            virtualAxes[name] = value;
+            return value;
         }
+        return UnityEngine.Input.GetAxis(name);
+    }
 
-        /// Once SetAxis has set a name, its value; else UnityEngine.Input's axis of that name.
-        public static float GetAxis(string name)
-        {
-            float value;
-            if (virtualAxes.TryGetValue(name, out value))
-            {
-                return value;
-            }
-
-            return UnityEngine.Input.GetAxis(name);
-        }
-
-        /// Forgets every virtual axis (for tests).
-        public static void ResetAll()
-        {
-            virtualAxes.Clear();
-        }
+    public static void ResetAll()
+    {
+        virtualAxes.Clear();
     }
 }

@@ -1,74 +1,70 @@
 // Stand-in for PicaVoxel's BasicAnimator: steps its object's Volume through its frames at an interval.
 using UnityEngine;
 
-namespace PicaVoxel
+namespace PicaVoxel;
+
+public class BasicAnimator : MonoBehaviour
 {
-    public class BasicAnimator : MonoBehaviour
+    public float Interval = 0.1f;
+    public bool PlayOnAwake;
+
+    public bool IsPlaying { get; private set; }
+
+    private Volume volume;
+    private float timeSinceFrame;
+
+    void Awake()
     {
-        public float Interval = 0.1f;
-        public bool PlayOnAwake;
-
-        public bool IsPlaying { get; private set; }
-
-        private Volume volume;
-        private float timeSinceFrame;
-
-        void Awake()
+        if (GetVolume() == null)
         {
-            if (GetVolume() == null)
-            {
-                Debug.LogWarning("No volume attached to animator: " + gameObject);
-            }
-
-            if (PlayOnAwake)
-            {
-                Play();
-            }
+            Debug.LogWarning("No volume attached to animator: " + gameObject);
         }
-
-        void Update()
+        if (PlayOnAwake)
         {
-            if (!IsPlaying || GetVolume() == null || Interval <= 0f)
-            {
-                return;
-            }
-
-            timeSinceFrame += Time.deltaTime;
-            while (timeSinceFrame >= Interval)
-            {
-                timeSinceFrame -= Interval;
-                volume.SetFrame((volume.CurrentFrame + 1) % Mathf.Max(1, volume.NumFrames));
-            }
+            Play();
         }
+    }
 
-        public void Play()
+    void Update()
+    {
+        if (!IsPlaying || GetVolume() == null || Interval <= 0f)
         {
-            IsPlaying = true;
+            return;
         }
-
-        public void Pause()
+        timeSinceFrame += Time.deltaTime;
+        while (timeSinceFrame >= Interval)
         {
-            IsPlaying = false;
+            timeSinceFrame -= Interval;
+            volume.SetFrame((volume.CurrentFrame + 1) % Mathf.Max(1, volume.NumFrames));
         }
+    }
 
-        public void Reset()
+    public void Play()
+    {
+        IsPlaying = true;
+    }
+
+    public void Pause()
+    {
+        IsPlaying = false;
+    }
+
+    public void Reset()
+    {
+        timeSinceFrame = 0f;
+        if (GetVolume() != null)
         {
-            timeSinceFrame = 0f;
-            if (GetVolume() != null)
-            {
-                volume.SetFrame(0);
-            }
+            volume.SetFrame(0);
         }
+    }
 
-        // Found on first use, since Reset can come before Awake on an object not yet activated.
-        private Volume GetVolume()
+    // Found on first use, since Reset can come before Awake on an object not yet activated.
+    private Volume GetVolume()
+    {
+        if (volume == null)
         {
-            if (volume == null)
-            {
-                volume = GetComponent<Volume>();
-            }
-
-            return volume;
+            volume = GetComponent<Volume>();
         }
+        return volume;
     }
 }

@@ -2,39 +2,38 @@
 using System;
 using UnityEngine;
 
-namespace PicaVoxel
+namespace PicaVoxel;
+
+public enum VoxelState
 {
-    public enum VoxelState
+    Inactive,
+    Active,
+    Hidden
+}
+
+[Serializable]
+public struct Voxel
+{
+    public VoxelState State;
+    public Color Color;
+
+    public bool Active
     {
-        Inactive,
-        Active,
-        Hidden
+        get { return State == VoxelState.Active; }
     }
+}
 
-    [Serializable]
-    public struct Voxel
+[Serializable]
+public struct PicaVoxelPoint
+{
+    public int X;
+    public int Y;
+    public int Z;
+
+    public PicaVoxelPoint(int x, int y, int z)
     {
-        public VoxelState State;
-        public Color Color;
-
-        public bool Active
-        {
-            get { return State == VoxelState.Active; }
-        }
-    }
-
-    [Serializable]
-    public struct PicaVoxelPoint
-    {
-        public int X;
-        public int Y;
-        public int Z;
-
-        public PicaVoxelPoint(int x, int y, int z)
-        {
-            X = x;
-            Y = y;
-            Z = z;
-        }
+        X = x;
+        Y = y;
+        Z = z;
     }
 }

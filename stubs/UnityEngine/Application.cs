@@ -2,35 +2,34 @@
 using System;
 using System.IO;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public static class Application
 {
-    public static class Application
+    private static string dataPath;
+
+    public static bool isPlaying { get; internal set; }
+
+    public static string persistentDataPath
     {
-        private static string dataPath;
-
-        public static bool isPlaying { get; internal set; }
-
-        public static string persistentDataPath
+        get
         {
-            get
+            if (dataPath == null)
             {
-                if (dataPath == null)
-                {
-                    string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
-                    dataPath = Path.Combine(home, ".config", "unity3d", "game");
-                }
-                Directory.CreateDirectory(dataPath);
-                return dataPath;
+                string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+                dataPath = Path.Combine(home, ".config", "unity3d", "game");
             }
-            set
-            {
-                dataPath = value;
-            }
+            Directory.CreateDirectory(dataPath);
+            return dataPath;
         }
-
-        public static void Quit()
+        set
         {
-            EngineHost.QuitRequested = true;
+            dataPath = value;
         }
+    }
+
+    public static void Quit()
+    {
+        EngineHost.QuitRequested = true;
     }
 }

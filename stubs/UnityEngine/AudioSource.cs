@@ -2,66 +2,41 @@
 // game time); no sound is made.
 using System;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public class AudioSource : Behaviour
 {
-    public class AudioSource : Behaviour
+    private const int SampleRate = 44100;
+
+    [field: SerializeField] public float volume { get; set; } = 1f;
+    [field: SerializeField] public bool loop { get; set; }
+    [field: SerializeField] public bool playOnAwake { get; set; } = true;
+
+    [field: NonSerialized] public bool isPlaying { get; private set; }
+
+    [NonSerialized] private int startSamples;
+    [NonSerialized] private float startTime;
+
+    public int timeSamples
     {
-        public const int SampleRate = 44100;
-
-        [field: SerializeField] public float volume { get; set; } = 1f;
-        [field: SerializeField] public bool loop { get; set; }
-        [field: SerializeField] public bool playOnAwake { get; set; } = true;
-
-        [field: NonSerialized] public bool isPlaying { get; private set; }
-
-        [NonSerialized] private int startSamples;
-        [NonSerialized] private float startTime;
-
-        public int timeSamples
+        get { return isPlaying ? startSamples + (int)Math.Max(0.0, (Time.time - startTime) * (double)SampleRate) : startSamples; }
+        set
         {
-            get { return isPlaying ? startSamples + (int)Math.Max(0.0, (Time.time - startTime) * (double)SampleRate) : startSamples; }
-            set
-            {
-                startSamples = Math.Max(0, value);
-                startTime = Time.time;
-            }
-        }
-
-        public float time
-        {
-            get { return timeSamples / (float)SampleRate; }
-            set { timeSamples = (int)(value * SampleRate); }
-        }
-
-        public void Play()
-        {
-            startSamples = 0;
+            startSamples = Math.Max(0, value);
             startTime = Time.time;
-            isPlaying = true;
         }
+    }
 
-        public void Stop()
-        {
-            isPlaying = false;
-            startSamples = 0;
-        }
+    public void Play()
+    {
+        startSamples = 0;
+        startTime = Time.time;
+        isPlaying = true;
+    }
 
-        public void Pause()
-        {
-            if (isPlaying)
-            {
-                startSamples = timeSamples;
-                isPlaying = false;
-            }
-        }
-
-        public void UnPause()
-        {
-            if (!isPlaying)
-            {
-                startTime = Time.time;
-                isPlaying = true;
-            }
-        }
+    public void Stop()
+    {
+        isPlaying = false;
+        startSamples = 0;
     }
 }

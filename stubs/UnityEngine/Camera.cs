@@ -2,78 +2,58 @@
 // mapping between world, viewport (0..1) and screen pixels (origin bottom-left, z = depth along forward).
 using System;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public class Camera : Behaviour
 {
-    public class Camera : Behaviour
+    [field: SerializeField] public float fieldOfView { get; set; } = 60f;
+    [field: SerializeField] public float nearClipPlane { get; set; } = 0.3f;
+    [field: SerializeField] public float farClipPlane { get; set; } = 1000f;
+    [field: SerializeField] public int cullingMask { get; set; } = -1;
+    [field: SerializeField] public float depth { get; set; }
+
+    [SerializeField] private float fixedAspect;
+
+    public float aspect
     {
-        [field: SerializeField] public float fieldOfView { get; set; } = 60f;
-        [field: SerializeField] public float nearClipPlane { get; set; } = 0.3f;
-        [field: SerializeField] public float farClipPlane { get; set; } = 1000f;
-        [field: SerializeField] public int cullingMask { get; set; } = -1;
-        [field: SerializeField] public float depth { get; set; }
+        get { return fixedAspect > 0f ? fixedAspect : (float)Screen.width / Screen.height; }
+        set { fixedAspect = value; }
+    }
 
-        [SerializeField] private float fixedAspect;
+    private float TanHalf
+    {
+        get { return MathF.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
+    }
 
-        // Screen.width / Screen.height until set (as Unity's aspect until ResetAspect).
-        public float aspect
-        {
-            get { return fixedAspect > 0f ? fixedAspect : (float)Screen.width / Screen.height; }
-            set { fixedAspect = value; }
-        }
+    public Vector3 WorldToViewportPoint(Vector3 position)
+    {
+        Vector3 p = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+        float h = p.z * TanHalf;
+        return new Vector3(p.x / (h * aspect) * 0.5f + 0.5f, p.y / h * 0.5f + 0.5f, p.z);
+    }
 
-        public void ResetAspect()
-        {
-            fixedAspect = 0f;
-        }
+    public Vector3 ViewportToWorldPoint(Vector3 position)
+    {
+        float h = position.z * TanHalf;
+        Vector3 local = new Vector3((position.x * 2f - 1f) * h * aspect, (position.y * 2f - 1f) * h, position.z);
+        return transform.position + transform.rotation * local;
+    }
 
-        private float TanHalf
-        {
-            get { return MathF.Tan(fieldOfView * 0.5f * MathF.PI / 180f); }
-        }
+    public Vector3 WorldToScreenPoint(Vector3 position)
+    {
+        Vector3 v = WorldToViewportPoint(position);
+        return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
+    }
 
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
-            Vector3 p = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float h = p.z * TanHalf;
-            float w = h * aspect;
-            return new Vector3(p.x / w * 0.5f + 0.5f, p.y / h * 0.5f + 0.5f, p.z);
-        }
+    public Vector3 ScreenToWorldPoint(Vector3 position)
+    {
+        return ViewportToWorldPoint(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));
+    }
 
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            float h = position.z * TanHalf;
-            float w = h * aspect;
-            Vector3 local = new Vector3((position.x * 2f - 1f) * w, (position.y * 2f - 1f) * h, position.z);
-            return transform.position + transform.rotation * local;
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 v = WorldToViewportPoint(position);
-            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            return ViewportToWorldPoint(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));
-        }
-
-        public Vector3 ScreenToViewportPoint(Vector3 position)
-        {
-            return new Vector3(position.x / Screen.width, position.y / Screen.height, position.z);
-        }
-
-        // The ray starts on the near plane and points away from the camera through the pixel.
-        public Ray ScreenPointToRay(Vector3 position)
-        {
-            Vector3 v = ScreenToViewportPoint(position);
-            Vector3 near = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
-            return new Ray(near, (near - transform.position).normalized);
-        }
-
-        public Ray ViewportPointToRay(Vector3 position)
-        {
-            return ScreenPointToRay(new Vector3(position.x * Screen.width, position.y * Screen.height, 0f));
-        }
+    // The ray starts on the near plane and points away from the camera through the pixel.
+    public Ray ScreenPointToRay(Vector3 position)
+    {
+        Vector3 near = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
+        return new Ray(near, near - transform.position);
     }
 }

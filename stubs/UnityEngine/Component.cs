@@ -1,65 +1,54 @@
 // Stand-in for Unity's UnityEngine.Component and UnityEngine.Behaviour: a part of a GameObject, forwarding lookups to it.
 using System;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public class Component : Object
 {
-    public class Component : Object
+    public GameObject gameObject { get; internal set; }
+    public Transform transform { get { return gameObject.transform; } }
+
+    public string tag
     {
-        public GameObject gameObject { get; internal set; }
-        public Transform transform { get { return gameObject.transform; } }
-
-        public string tag
-        {
-            get { return gameObject.tag; }
-            set { gameObject.tag = value; }
-        }
-
-        public override string name
-        {
-            get { return gameObject != null ? gameObject.name : base.name; }
-            set { if (gameObject != null) gameObject.name = value; else base.name = value; }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return gameObject.tag == tag;
-        }
-
-        public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-        public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
-        public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject.SendMessage(methodName, value, options); }
+        get { return gameObject.tag; }
+        set { gameObject.tag = value; }
     }
 
-    public class Behaviour : Component
+    public override string name
     {
-        internal bool enabledFlag = true;
+        get { return gameObject != null ? gameObject.name : base.name; }
+        set { if (gameObject != null) gameObject.name = value; else base.name = value; }
+    }
 
-        public bool enabled
+    public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
+    public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
+    public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
+    public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
+}
+
+public class Behaviour : Component
+{
+    internal bool enabledFlag = true;
+
+    public bool enabled
+    {
+        get { return enabledFlag; }
+        set
         {
-            get { return enabledFlag; }
-            set
+            if (enabledFlag != value)
             {
-                if (enabledFlag != value)
-                {
-                    enabledFlag = value;
-                    Refresh();
-                }
+                enabledFlag = value;
+                Refresh();
             }
         }
+    }
 
-        public bool isActiveAndEnabled
-        {
-            get { return enabledFlag && gameObject != null && gameObject.activeInHierarchy; }
-        }
+    public bool isActiveAndEnabled
+    {
+        get { return enabledFlag && gameObject != null && gameObject.activeInHierarchy; }
+    }
 
-        internal virtual void Refresh()
-        {
-        }
+    internal virtual void Refresh()
+    {
     }
 }

@@ -2,96 +2,91 @@
 using System.Collections;
 using System.Collections.Generic;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public class YieldInstruction
 {
-    public class YieldInstruction
+}
+
+public sealed class WaitForSeconds : YieldInstruction
+{
+    internal readonly float seconds;
+
+    public WaitForSeconds(float seconds)
     {
+        this.seconds = seconds;
+    }
+}
+
+public sealed class Coroutine : YieldInstruction
+{
+    private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+    private double resumeAt = double.MinValue;
+    private Coroutine waitFor;
+    internal bool done;
+
+    internal Coroutine(IEnumerator routine)
+    {
+        stack.Push(routine);
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    internal void Stop()
     {
-        internal readonly float seconds;
-
-        public WaitForSeconds(float seconds)
-        {
-            this.seconds = seconds;
-        }
+        done = true;
+        stack.Clear();
     }
 
-    public sealed class Coroutine : YieldInstruction
+    internal bool IsReady()
     {
-        internal readonly IEnumerator root;
-        private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        private double resumeAt = double.MinValue;
-        private Coroutine waitFor;
-        internal bool done;
-
-        internal Coroutine(IEnumerator routine)
+        if (done || Time.timeAsDouble + 1e-5 < resumeAt)
         {
-            root = routine;
-            stack.Push(routine);
+            return false;
         }
+        return waitFor == null || waitFor.done;
+    }
 
-        internal void Stop()
+    internal void Advance()
+    {
+        waitFor = null;
+        while (!done)
         {
-            done = true;
-            stack.Clear();
-        }
-
-        internal bool IsReady()
-        {
-            if (done || Time.timeAsDouble + 1e-5 < resumeAt)
+            if (stack.Count == 0)
             {
-                return false;
-            }
-            return waitFor == null || waitFor.done;
-        }
-
-        internal void Advance()
-        {
-            waitFor = null;
-            while (!done)
-            {
-                if (stack.Count == 0)
-                {
-                    done = true;
-                    return;
-                }
-                IEnumerator top = stack.Peek();
-                if (!top.MoveNext())
-                {
-                    if (stack.Count > 0)
-                    {
-                        stack.Pop();
-                    }
-                    continue;
-                }
-                if (done)
-                {
-                    return;
-                }
-                object yielded = top.Current;
-                if (yielded is WaitForSeconds wait)
-                {
-                    resumeAt = Time.timeAsDouble + wait.seconds;
-                    return;
-                }
-                if (yielded is Coroutine other)
-                {
-                    if (other.done)
-                    {
-                        continue;
-                    }
-                    waitFor = other;
-                    return;
-                }
-                if (yielded is IEnumerator nested)
-                {
-                    stack.Push(nested);
-                    continue;
-                }
+                done = true;
                 return;
             }
+            IEnumerator top = stack.Peek();
+            bool moved = top.MoveNext();
+            if (done)
+            {
+                return;
+            }
+            if (!moved)
+            {
+                stack.Pop();
+                continue;
+            }
+            object yielded = top.Current;
+            if (yielded is WaitForSeconds wait)
+            {
+                resumeAt = Time.timeAsDouble + wait.seconds;
+                return;
+            }
+            if (yielded is Coroutine other)
+            {
+                if (other.done)
+                {
+                    continue;
+                }
+                waitFor = other;
+                return;
+            }
+            if (yielded is IEnumerator nested)
+            {
+                stack.Push(nested);
+                continue;
+            }
+            return;
         }
     }
 }

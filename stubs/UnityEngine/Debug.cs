@@ -1,57 +1,46 @@
 // Stand-in for Unity's UnityEngine.Debug: log calls go to the Logged event, or to the console when nobody listens.
 using System;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public enum LogType
 {
-    public enum LogType
+    Error,
+    Assert,
+    Warning,
+    Log,
+    Exception
+}
+
+public static class Debug
+{
+    public static event Action<LogType, string> Logged;
+
+    private static void Write(LogType type, object message)
     {
-        Error,
-        Assert,
-        Warning,
-        Log,
-        Exception
+        string text = message == null ? "Null" : message.ToString();
+        if (Logged != null)
+        {
+            Logged(type, text);
+        }
+        else
+        {
+            Console.WriteLine((type == LogType.Log ? "" : type == LogType.Warning ? "WARNING: " : "ERROR: ") + text);
+        }
     }
 
-    public static class Debug
+    public static void Log(object message)
     {
-        public static event Action<LogType, string> Logged;
+        Write(LogType.Log, message);
+    }
 
-        private static void Write(LogType type, object message)
-        {
-            string text = message == null ? "Null" : message.ToString();
-            Action<LogType, string> handler = Logged;
-            if (handler != null)
-            {
-                handler(type, text);
-            }
-            else if (type == LogType.Log)
-            {
-                Console.WriteLine(text);
-            }
-            else
-            {
-                Console.WriteLine((type == LogType.Warning ? "WARNING: " : "ERROR: ") + text);
-            }
-        }
+    public static void LogWarning(object message)
+    {
+        Write(LogType.Warning, message);
+    }
 
-        public static void Log(object message)
-        {
-            Write(LogType.Log, message);
-        }
-
-        public static void LogWarning(object message)
-        {
-            Write(LogType.Warning, message);
-        }
-
-        public static void LogError(object message)
-        {
-            Write(LogType.Error, message);
-        }
-
-        public static void LogException(Exception exception)
-        {
-            Write(LogType.Exception, exception);
-        }
+    public static void LogError(object message)
+    {
+        Write(LogType.Error, message);
     }
 }

@@ -1,151 +1,132 @@
 // Stand-in for Unity's player loop and scene loading: the (non-Unity) API a host or a test uses to run the scripts.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public static class EngineHost
 {
-    public static class EngineHost
+    internal static readonly List<GameObject> objects = new List<GameObject>();
+    internal static int deferDepth;
+    internal static int? pendingScene;
+    private static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
+    private static readonly List<(Object target, double at)> pendingDestroys = new List<(Object, double)>();
+    private static double fixedAccumulator;
+
+    public static bool QuitRequested { get; set; }
+
+    public static void RegisterScene(int buildIndex, Action build)
     {
-        internal static readonly List<GameObject> objects = new List<GameObject>();
-        internal static int deferDepth;
-        internal static int? pendingScene;
-        private static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
-        private static readonly List<(Object target, double at)> pendingDestroys = new List<(Object, double)>();
-        private static double fixedAccumulator;
+        scenes[buildIndex] = build;
+    }
 
-        public static bool QuitRequested { get; set; }
+    internal static void QueueDestroy(Object target, double at)
+    {
+        pendingDestroys.Add((target, at));
+    }
 
-        public static void RegisterScene(int buildIndex, Action build)
+    public static void LoadScene(int buildIndex)
+    {
+        Action build;
+        if (!scenes.TryGetValue(buildIndex, out build))
         {
-            scenes[buildIndex] = build;
+            throw new ArgumentException("Scene with build index " + buildIndex + " is not registered.");
         }
-
-        internal static void QueueDestroy(Object target, double at)
+        Application.isPlaying = true;
+        pendingScene = null;
+        foreach (GameObject go in objects.ToArray())
         {
-            pendingDestroys.Add((target, at));
-        }
-
-        public static void LoadScene(int buildIndex)
-        {
-            Action build;
-            if (!scenes.TryGetValue(buildIndex, out build))
+            if (go.transform.parent == null && !go.dontDestroyOnLoad)
             {
-                throw new ArgumentException("Scene with build index " + buildIndex + " is not registered.");
-            }
-            Application.isPlaying = true;
-            pendingScene = null;
-            foreach (GameObject go in objects.ToArray())
-            {
-                if (go.transform.parent == null && !go.dontDestroyOnLoad)
-                {
-                    go.DestroyNow();
-                }
-            }
-            deferDepth++;
-            try
-            {
-                build();
-            }
-            finally
-            {
-                deferDepth--;
-            }
-            foreach (GameObject go in objects.ToArray())
-            {
-                if (go.transform.parent == null)
-                {
-                    go.RefreshTree();
-                }
+                go.DestroyNow();
             }
         }
-
-        private static List<MonoBehaviour> LiveBehaviours()
+        deferDepth++;
+        try
         {
-            List<MonoBehaviour> list = new List<MonoBehaviour>();
-            foreach (GameObject go in objects)
-            {
-                foreach (Component c in go.components)
-                {
-                    if (c is MonoBehaviour mb && mb.IsLive)
-                    {
-                        list.Add(mb);
-                    }
-                }
-            }
-            return list;
+            build();
         }
-
-        private static void Broadcast(string message)
+        finally
         {
-            foreach (MonoBehaviour mb in LiveBehaviours())
+            deferDepth--;
+        }
+        foreach (GameObject go in objects.ToArray())
+        {
+            if (go.transform.parent == null)
             {
-                mb.Tick(message);
+                go.RefreshTree();
             }
         }
+    }
 
-        public static void Step(float deltaTime)
+    private static MonoBehaviour[] Behaviours()
+    {
+        return objects.SelectMany(go => go.components).OfType<MonoBehaviour>().ToArray();
+    }
+
+    private static void Broadcast(string message)
+    {
+        foreach (MonoBehaviour mb in Behaviours().Where(mb => mb.IsLive).ToArray())
         {
-            Application.isPlaying = true;
-            Time.frameCount++;
-            Time.timeAsDouble += deltaTime;
-            Time.unscaledDeltaTime = deltaTime;
-            fixedAccumulator += deltaTime;
-            while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6)
+            mb.Tick(message);
+        }
+    }
+
+    public static void Step(float deltaTime)
+    {
+        Application.isPlaying = true;
+        Time.timeAsDouble += deltaTime;
+        fixedAccumulator += deltaTime;
+        while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6)
+        {
+            fixedAccumulator -= Time.fixedDeltaTime;
+            Time.deltaTime = Time.fixedDeltaTime;
+            Broadcast("FixedUpdate");
+            Physics.Simulate(Time.fixedDeltaTime);
+        }
+        Time.deltaTime = deltaTime;
+        Broadcast("Update");
+        foreach (MonoBehaviour mb in Behaviours())
+        {
+            mb.RunCoroutines();
+        }
+        Broadcast("LateUpdate");
+        Input.EndFrame();
+        foreach ((Object target, double at) in pendingDestroys.ToArray())
+        {
+            if (at <= Time.timeAsDouble + 1e-5)
             {
-                fixedAccumulator -= Time.fixedDeltaTime;
-                Time.deltaTime = Time.fixedDeltaTime;
-                Broadcast("FixedUpdate");
-                Physics.Simulate(Time.fixedDeltaTime);
-            }
-            Time.deltaTime = deltaTime;
-            Broadcast("Update");
-            foreach (GameObject go in objects.ToArray())
-            {
-                foreach (Component c in go.components.ToArray())
-                {
-                    if (c is MonoBehaviour mb)
-                    {
-                        mb.RunCoroutines();
-                    }
-                }
-            }
-            Broadcast("LateUpdate");
-            Input.EndFrame();
-            foreach ((Object target, double at) in pendingDestroys.ToArray())
-            {
-                if (at <= Time.timeAsDouble + 1e-5)
-                {
-                    pendingDestroys.Remove((target, at));
-                    Object.DestroyImmediate(target);
-                }
-            }
-            if (pendingScene.HasValue)
-            {
-                LoadScene(pendingScene.Value);
+                pendingDestroys.Remove((target, at));
+                Object.DestroyImmediate(target);
             }
         }
-
-        public static void Reset()
+        if (pendingScene.HasValue)
         {
-            foreach (GameObject go in objects.ToArray())
-            {
-                if (go.transform.parent == null)
-                {
-                    go.DestroyNow();
-                }
-            }
-            objects.Clear();
-            scenes.Clear();
-            pendingDestroys.Clear();
-            pendingScene = null;
-            deferDepth = 0;
-            fixedAccumulator = 0;
-            QuitRequested = false;
-            Application.isPlaying = false;
-            Time.Reset();
-            Input.ResetAll();
-            Physics.ClearContacts();
-            UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.ResetAll();
+            LoadScene(pendingScene.Value);
         }
+    }
+
+    public static void Reset()
+    {
+        foreach (GameObject go in objects.ToArray())
+        {
+            if (go.transform.parent == null)
+            {
+                go.DestroyNow();
+            }
+        }
+        objects.Clear();
+        scenes.Clear();
+        pendingDestroys.Clear();
+        pendingScene = null;
+        deferDepth = 0;
+        fixedAccumulator = 0;
+        QuitRequested = false;
+        Application.isPlaying = false;
+        Time.Reset();
+        Input.ResetAll();
+        Physics.ClearContacts();
+        UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.ResetAll();
     }
 }

@@ -1,294 +1,243 @@
 // Stand-in for Unity's UnityEngine.GameObject: components, activation (with lifecycle cascade), SendMessage.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public enum SendMessageOptions
 {
-    public enum SendMessageOptions
+    RequireReceiver,
+    DontRequireReceiver
+}
+
+public sealed class GameObject : Object
+{
+    internal readonly List<Component> components = new List<Component>();
+    internal bool dontDestroyOnLoad;
+    private bool activeSelfFlag = true;
+
+    public Transform transform { get; internal set; }
+    public int layer { get; set; }
+    public string tag { get; set; } = "Untagged";
+    public bool activeSelf { get { return activeSelfFlag; } }
+    public GameObject gameObject { get { return this; } }
+
+    public GameObject() : this("New Game Object")
     {
-        RequireReceiver,
-        DontRequireReceiver
     }
 
-    public sealed class GameObject : Object
+    public GameObject(string name, params Type[] components) : this(name, true)
     {
-        internal readonly List<Component> components = new List<Component>();
-        internal bool dontDestroyOnLoad;
-        private bool activeSelfFlag = true;
-
-        public Transform transform { get; internal set; }
-        public int layer { get; set; }
-        public string tag { get; set; } = "Untagged";
-        public bool activeSelf { get { return activeSelfFlag; } }
-        public GameObject gameObject { get { return this; } }
-
-        public GameObject() : this("New Game Object")
+        Type transformType = typeof(Transform);
+        foreach (Type t in components)
         {
-        }
-
-        public GameObject(string name) : this(name, Type.EmptyTypes)
-        {
-        }
-
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            Type transformType = typeof(Transform);
-            foreach (Type t in components)
+            if (typeof(Transform).IsAssignableFrom(t))
             {
-                if (typeof(Transform).IsAssignableFrom(t))
-                {
-                    transformType = t;
-                }
-            }
-            transform = (Transform)Cloner.New(transformType);
-            Attach(transform);
-            foreach (Type t in components)
-            {
-                if (!typeof(Transform).IsAssignableFrom(t))
-                {
-                    AddComponent(t);
-                }
+                transformType = t;
             }
         }
-
-        internal GameObject(string name, bool bare)
+        transform = (Transform)Cloner.New(transformType);
+        Attach(transform);
+        foreach (Type t in components)
         {
-            this.name = name;
-            EngineHost.objects.Add(this);
-        }
-
-        internal void SetRawState(GameObject source)
-        {
-            activeSelfFlag = source.activeSelfFlag;
-            layer = source.layer;
-            tag = source.tag;
-        }
-
-        internal void Attach(Component c)
-        {
-            c.gameObject = this;
-            components.Add(c);
-        }
-
-        public bool activeInHierarchy
-        {
-            get
+            if (!typeof(Transform).IsAssignableFrom(t))
             {
-                return activeSelfFlag && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+                AddComponent(t);
             }
         }
+    }
 
-        public void SetActive(bool value)
+    internal GameObject(string name, bool bare)
+    {
+        this.name = name;
+        EngineHost.objects.Add(this);
+    }
+
+    internal void SetRawState(GameObject source)
+    {
+        activeSelfFlag = source.activeSelfFlag;
+        layer = source.layer;
+        tag = source.tag;
+    }
+
+    internal void Attach(Component c)
+    {
+        c.gameObject = this;
+        components.Add(c);
+    }
+
+    public bool activeInHierarchy
+    {
+        get
         {
-            if (value == activeSelfFlag)
-            {
-                return;
-            }
-            activeSelfFlag = value;
-            RefreshTree();
+            return activeSelfFlag && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         }
+    }
 
-        // Brings every behaviour in this tree in line with its active/enabled state (Awake, OnEnable, OnDisable).
-        internal void RefreshTree()
+    public void SetActive(bool value)
+    {
+        if (value == activeSelfFlag)
         {
-            if (EngineHost.deferDepth > 0 || destroyed)
-            {
-                return;
-            }
-            foreach (Component c in components.ToArray())
-            {
-                if (c is MonoBehaviour mb)
-                {
-                    mb.Refresh();
-                }
-            }
-            if (transform != null)
-            {
-                foreach (Transform child in transform.children.ToArray())
-                {
-                    child.gameObject.RefreshTree();
-                }
-            }
+            return;
         }
+        activeSelfFlag = value;
+        RefreshTree();
+    }
 
-        public T AddComponent<T>() where T : Component
+    internal void RefreshTree()
+    {
+        if (EngineHost.deferDepth > 0 || destroyed)
         {
-            return (T)AddComponent(typeof(T));
+            return;
         }
-
-        public Component AddComponent(Type componentType)
+        foreach (Component c in components.ToArray())
         {
-            foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-            {
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                {
-                    if (t != null && GetComponent(t) == null)
-                    {
-                        AddComponent(t);
-                    }
-                }
-            }
-            Component c = (Component)Cloner.New(componentType);
-            Cloner.ApplyDefaults(c, 0);
-            Attach(c);
             if (c is MonoBehaviour mb)
             {
                 mb.Refresh();
             }
-            return c;
         }
+        if (transform != null)
+        {
+            foreach (Transform child in transform.children.ToArray())
+            {
+                child.gameObject.RefreshTree();
+            }
+        }
+    }
 
-        internal void RemoveComponent(Component c)
+    public T AddComponent<T>() where T : Component
+    {
+        return (T)AddComponent(typeof(T));
+    }
+
+    public Component AddComponent(Type componentType)
+    {
+        foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+        {
+            if (GetComponent(req.m_Type0) == null)
+            {
+                AddComponent(req.m_Type0);
+            }
+        }
+        Component c = (Component)Cloner.New(componentType);
+        Cloner.ApplyDefaults(c, 0);
+        Attach(c);
+        if (c is MonoBehaviour mb)
+        {
+            mb.Refresh();
+        }
+        return c;
+    }
+
+    internal void RemoveComponent(Component c)
+    {
+        if (c is MonoBehaviour mb)
+        {
+            mb.Shutdown();
+        }
+        components.Remove(c);
+        c.destroyed = true;
+    }
+
+    internal void DestroyNow()
+    {
+        if (destroyed)
+        {
+            return;
+        }
+        foreach (Component c in components.ToArray())
         {
             if (c is MonoBehaviour mb)
             {
                 mb.Shutdown();
             }
-            components.Remove(c);
+        }
+        foreach (Transform child in transform.children.ToArray())
+        {
+            child.gameObject.DestroyNow();
+        }
+        transform.LinkParent(null);
+        foreach (Component c in components)
+        {
             c.destroyed = true;
         }
+        destroyed = true;
+        EngineHost.objects.Remove(this);
+    }
 
-        internal void DestroyNow()
+    public T GetComponent<T>()
+    {
+        return components.OfType<T>().FirstOrDefault();
+    }
+
+    public Component GetComponent(Type type)
+    {
+        return components.Find(type.IsInstanceOfType);
+    }
+
+    public T[] GetComponents<T>()
+    {
+        return components.OfType<T>().ToArray();
+    }
+
+    public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+    {
+        List<T> list = new List<T>();
+        CollectInChildren(list, includeInactive);
+        return list.ToArray();
+    }
+
+    private void CollectInChildren<T>(List<T> list, bool includeInactive)
+    {
+        if (!includeInactive && !activeInHierarchy)
         {
-            if (destroyed)
+            return;
+        }
+        list.AddRange(GetComponents<T>());
+        foreach (Transform child in transform.children)
+        {
+            child.gameObject.CollectInChildren(list, includeInactive);
+        }
+    }
+
+    public T GetComponentInParent<T>()
+    {
+        for (Transform t = transform; t != null; t = t.parent)
+        {
+            if (t.gameObject.activeInHierarchy)
             {
-                return;
-            }
-            foreach (Component c in components.ToArray())
-            {
-                if (c is MonoBehaviour mb)
+                T found = t.gameObject.GetComponent<T>();
+                if (found != null)
                 {
-                    mb.Shutdown();
+                    return found;
                 }
             }
-            foreach (Transform child in transform.children.ToArray())
-            {
-                child.gameObject.DestroyNow();
-            }
-            transform.LinkParent(null);
-            foreach (Component c in components)
-            {
-                c.destroyed = true;
-            }
-            destroyed = true;
-            EngineHost.objects.Remove(this);
         }
+        return default(T);
+    }
 
-        public T GetComponent<T>()
+    public void SendMessage(string methodName, object value, SendMessageOptions options)
+    {
+        bool received = false;
+        foreach (Component c in components.ToArray())
         {
-            foreach (Component c in components)
+            if (!(c is MonoBehaviour) || c.destroyed)
             {
-                if (c is T t)
-                {
-                    return t;
-                }
+                continue;
             }
-            return default(T);
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in components)
+            MethodInfo m = MonoBehaviour.FindMessage(c.GetType(), methodName, value);
+            if (m != null)
             {
-                if (type.IsInstanceOfType(c))
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
-        public T[] GetComponents<T>()
-        {
-            List<T> list = new List<T>();
-            foreach (Component c in components)
-            {
-                if (c is T t)
-                {
-                    list.Add(t);
-                }
-            }
-            return list.ToArray();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default(T);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            List<T> list = new List<T>();
-            CollectInChildren(list, includeInactive);
-            return list.ToArray();
-        }
-
-        private void CollectInChildren<T>(List<T> list, bool includeInactive)
-        {
-            if (!includeInactive && !activeInHierarchy)
-            {
-                return;
-            }
-            list.AddRange(GetComponents<T>());
-            foreach (Transform child in transform.children)
-            {
-                child.gameObject.CollectInChildren(list, includeInactive);
+                received = true;
+                m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { value });
             }
         }
-
-        public T GetComponentInParent<T>()
+        if (!received && options == SendMessageOptions.RequireReceiver)
         {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                if (t.gameObject.activeInHierarchy)
-                {
-                    T found = t.gameObject.GetComponent<T>();
-                    if (found != null)
-                    {
-                        return found;
-                    }
-                }
-            }
-            return default(T);
-        }
-
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool received = false;
-            foreach (Component c in components.ToArray())
-            {
-                if (!(c is MonoBehaviour) || c.destroyed)
-                {
-                    continue;
-                }
-                MethodInfo m = MonoBehaviour.FindMessage(c.GetType(), methodName, value);
-                if (m != null)
-                {
-                    received = true;
-                    m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { value });
-                }
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
+            Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
     }
 }

@@ -3,139 +3,123 @@
 using System;
 using System.Collections.Generic;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public static class Input
 {
-    public static class Input
+    private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
+    private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
+    private static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
+    private static Vector3 mouse;
+    private static float scroll;
+    private static Touch[] frameTouches = new Touch[0];
+
+    public static void SetKey(KeyCode key, bool isDown)
     {
-        private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
-        private static Vector3 mouse;
-        private static Vector2 mouseDelta;
-        private static float scroll;
-        private static Touch[] frameTouches = new Touch[0];
-
-        // Host side.
-        public static void SetKey(KeyCode key, bool isDown)
+        if (isDown && held.Add(key))
         {
-            if (isDown && held.Add(key))
-            {
-                down.Add(key);
-            }
-            else if (!isDown && held.Remove(key))
-            {
-                up.Add(key);
-            }
+            down.Add(key);
         }
-
-        public static void SetMouseButton(int button, bool isDown) => SetKey(KeyCode.Mouse0 + button, isDown);
-
-        public static void SetMousePosition(Vector3 position)
+        else if (!isDown && held.Remove(key))
         {
-            mouseDelta += (Vector2)(position - mouse);
-            mouse = position;
+            up.Add(key);
         }
+    }
 
-        public static void SetScroll(float delta) => scroll = delta;
+    public static void SetMouseButton(int button, bool isDown) => SetKey(KeyCode.Mouse0 + button, isDown);
 
-        public static void SetTouches(params Touch[] touches) => frameTouches = touches ?? new Touch[0];
+    public static void SetMousePosition(Vector3 position) => mouse = position;
 
-        public static void EndFrame()
+    public static void SetScroll(float delta) => scroll = delta;
+
+    public static void SetTouches(params Touch[] touches) => frameTouches = touches ?? new Touch[0];
+
+    public static void EndFrame()
+    {
+        down.Clear();
+        up.Clear();
+        scroll = 0f;
+        frameTouches = new Touch[0];
+    }
+
+    public static void ResetAll()
+    {
+        EndFrame();
+        held.Clear();
+        mouse = Vector3.zero;
+    }
+
+    public static bool GetKey(KeyCode key) => held.Contains(key);
+    public static bool GetKeyDown(KeyCode key) => down.Contains(key);
+    public static bool GetKey(string name) => held.Contains(Key(name));
+    public static bool GetKeyDown(string name) => down.Contains(Key(name));
+
+    public static bool anyKey => held.Count > 0;
+
+    public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
+    public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
+    public static bool GetMouseButtonUp(int button) => up.Contains(KeyCode.Mouse0 + button);
+
+    public static Vector3 mousePosition => mouse;
+
+    public static int touchCount => frameTouches.Length;
+
+    public static Touch GetTouch(int index)
+    {
+        if (index < 0 || index >= frameTouches.Length)
         {
-            down.Clear();
-            up.Clear();
-            scroll = 0f;
-            mouseDelta = Vector2.zero;
-            frameTouches = new Touch[0];
+            throw new ArgumentException("Index out of bounds.");
         }
+        return frameTouches[index];
+    }
 
-        public static void ResetAll()
+    public static bool GetButton(string buttonName) => ButtonKey(buttonName, held);
+    public static bool GetButtonDown(string buttonName) => ButtonKey(buttonName, down);
+
+    public static float GetAxis(string axisName) => GetAxisRaw(axisName);
+
+    public static float GetAxisRaw(string axisName)
+    {
+        InputAxis a = Axis(axisName, "Axis");
+        if (a.type == "MouseMovement")
         {
-            EndFrame();
-            held.Clear();
-            mouse = Vector3.zero;
+            return a.axis == 2 ? scroll * a.sensitivity : 0f;
         }
-
-        // Script side.
-        public static bool GetKey(KeyCode key) => held.Contains(key);
-        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool GetKey(string name) => held.Contains(Key(name));
-        public static bool GetKeyDown(string name) => down.Contains(Key(name));
-        public static bool GetKeyUp(string name) => up.Contains(Key(name));
-
-        public static bool anyKey => held.Count > 0;
-        public static bool anyKeyDown => down.Count > 0;
-
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-
-        public static Vector3 mousePosition => mouse;
-        public static Vector2 mouseScrollDelta => new Vector2(0f, scroll);
-
-        public static int touchCount => frameTouches.Length;
-        public static Touch[] touches => (Touch[])frameTouches.Clone();
-
-        public static Touch GetTouch(int index)
+        float result = 0f;
+        if (Held(a.positiveButton))
         {
-            if (index < 0 || index >= frameTouches.Length)
-            {
-                throw new ArgumentException("Index out of bounds.");
-            }
-            return frameTouches[index];
+            result += 1f;
         }
-
-        public static bool GetButton(string buttonName) => ButtonKey(buttonName, held);
-        public static bool GetButtonDown(string buttonName) => ButtonKey(buttonName, down);
-        public static bool GetButtonUp(string buttonName) => ButtonKey(buttonName, up);
-
-        public static float GetAxis(string axisName) => GetAxisRaw(axisName);
-
-        public static float GetAxisRaw(string axisName)
+        if (Held(a.negativeButton))
         {
-            InputAxis a = Axis(axisName, "Axis");
-            if (a.type == "MouseMovement")
-            {
-                float v = a.axis == 0 ? mouseDelta.x : a.axis == 1 ? mouseDelta.y : scroll;
-                return v * a.sensitivity;
-            }
-            float result = 0f;
-            if (Held(a.positiveButton))
-            {
-                result += 1f;
-            }
-            if (Held(a.negativeButton))
-            {
-                result -= 1f;
-            }
-            return result;
+            result -= 1f;
         }
+        return result;
+    }
 
-        private static bool Held(string name) => !string.IsNullOrEmpty(name) && held.Contains(Key(name));
+    private static bool Held(string name) => !string.IsNullOrEmpty(name) && held.Contains(Key(name));
 
-        private static bool ButtonKey(string buttonName, HashSet<KeyCode> set)
+    private static bool ButtonKey(string buttonName, HashSet<KeyCode> set)
+    {
+        InputAxis a = Axis(buttonName, "Button");
+        return !string.IsNullOrEmpty(a.positiveButton) && set.Contains(Key(a.positiveButton));
+    }
+
+    private static InputAxis Axis(string name, string kind)
+    {
+        if (name == null || !ProjectSettings.AxesByName.TryGetValue(name, out InputAxis a))
         {
-            InputAxis a = Axis(buttonName, "Button");
-            return !string.IsNullOrEmpty(a.positiveButton) && set.Contains(Key(a.positiveButton));
+            throw new ArgumentException("Input " + kind + " " + name + " is not setup.");
         }
+        return a;
+    }
 
-        private static InputAxis Axis(string name, string kind)
+    private static KeyCode Key(string name)
+    {
+        if (!KeyNames.TryGet(name, out KeyCode key))
         {
-            if (name == null || !ProjectSettings.Axes.TryGetValue(name, out InputAxis a))
-            {
-                throw new ArgumentException("Input " + kind + " " + name + " is not setup.");
-            }
-            return a;
+            throw new ArgumentException("Input Key named: " + name + " is unknown");
         }
-
-        private static KeyCode Key(string name)
-        {
-            if (!KeyNames.TryGet(name, out KeyCode key))
-            {
-                throw new ArgumentException("Input Key named: " + name + " is unknown");
-            }
-            return key;
-        }
+        return key;
     }
 }

@@ -1,11 +1,9 @@
 // Stand-in for Unity's UnityEngine.Light: holds its settings; nothing is lit.
-namespace UnityEngine
+namespace UnityEngine;
+
+public class Light : Behaviour
 {
-    public class Light : Behaviour
-    {
-        [field: SerializeField] public float intensity { get; set; } = 1f;
-        [field: SerializeField] public float shadowStrength { get; set; } = 1f;
-        [field: SerializeField] public Color color { get; set; } = Color.white;
-        [field: SerializeField] public float range { get; set; } = 10f;
-    }
+    [field: SerializeField] public float intensity { get; set; } = 1f;
+    [field: SerializeField] public float shadowStrength { get; set; } = 1f;
+    [field: SerializeField] public Color color { get; set; } = Color.white;
 }

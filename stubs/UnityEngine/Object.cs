@@ -2,161 +2,128 @@
 using System;
 using System.Collections.Generic;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public class Object
 {
-    public class Object
+    private string objectName = "";
+    internal bool destroyed;
+
+    public virtual string name
     {
-        private static int nextInstanceId;
-        private readonly int instanceId = ++nextInstanceId;
-        private string objectName = "";
-        internal bool destroyed;
+        get { return objectName; }
+        set { objectName = value ?? ""; }
+    }
 
-        public virtual string name
+    public override string ToString()
+    {
+        return (object)this == null || destroyed ? "null" : name + " (" + GetType().FullName + ")";
+    }
+
+    private static bool IsNull(Object o)
+    {
+        return (object)o == null || o.destroyed;
+    }
+
+    public static bool operator ==(Object a, Object b)
+    {
+        bool aNull = IsNull(a);
+        bool bNull = IsNull(b);
+        if (aNull || bNull)
         {
-            get { return objectName; }
-            set { objectName = value ?? ""; }
+            return aNull && bNull;
         }
+        return ReferenceEquals(a, b);
+    }
 
-        public int GetInstanceID()
+    public static bool operator !=(Object a, Object b)
+    {
+        return !(a == b);
+    }
+
+    public static implicit operator bool(Object o)
+    {
+        return !IsNull(o);
+    }
+
+    public static T Instantiate<T>(T original) where T : Object
+    {
+        return (T)Cloner.Instantiate(original, false, default(Vector3), default(Quaternion));
+    }
+
+    public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+    {
+        return (T)Cloner.Instantiate(original, true, position, rotation);
+    }
+
+    public static void Destroy(Object obj, float t = 0f)
+    {
+        if (!IsNull(obj))
         {
-            return instanceId;
+            EngineHost.QueueDestroy(obj, Time.time + t);
         }
+    }
 
-        public override string ToString()
+    public static void DestroyImmediate(Object obj)
+    {
+        if (IsNull(obj))
         {
-            return (object)this == null || destroyed ? "null" : name + " (" + GetType().FullName + ")";
+            return;
         }
-
-        private static bool IsNull(Object o)
+        if (obj is GameObject go)
         {
-            return (object)o == null || o.destroyed;
+            go.DestroyNow();
         }
-
-        public static bool operator ==(Object a, Object b)
+        else if (obj is Transform tr)
         {
-            bool aNull = IsNull(a);
-            bool bNull = IsNull(b);
-            if (aNull || bNull)
+            tr.gameObject.DestroyNow();
+        }
+        else if (obj is Component c)
+        {
+            c.gameObject.RemoveComponent(c);
+        }
+        else
+        {
+            obj.destroyed = true;
+        }
+    }
+
+    public static void DontDestroyOnLoad(Object target)
+    {
+        GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+        if (go != null)
+        {
+            go.transform.root.gameObject.dontDestroyOnLoad = true;
+        }
+    }
+
+    public static T[] FindObjectsOfType<T>() where T : Object
+    {
+        List<T> found = new List<T>();
+        foreach (GameObject go in EngineHost.objects.ToArray())
+        {
+            if (!go.activeInHierarchy)
             {
-                return aNull && bNull;
+                continue;
             }
-            return ReferenceEquals(a, b);
-        }
-
-        public static bool operator !=(Object a, Object b)
-        {
-            return !(a == b);
-        }
-
-        public static implicit operator bool(Object o)
-        {
-            return !IsNull(o);
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Instantiate(original, null, false, default(Vector3), default(Quaternion));
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Cloner.Instantiate(original, null, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent, false, default(Vector3), default(Quaternion));
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Instantiate((Object)original);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent);
-        }
-
-        public static void Destroy(Object obj, float t = 0f)
-        {
-            if (!IsNull(obj))
+            if (go is T g)
             {
-                EngineHost.QueueDestroy(obj, Time.time + t);
+                found.Add(g);
             }
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsNull(obj))
+            foreach (Component c in go.components)
             {
-                return;
-            }
-            if (obj is GameObject go)
-            {
-                go.DestroyNow();
-            }
-            else if (obj is Transform tr)
-            {
-                tr.gameObject.DestroyNow();
-            }
-            else if (obj is Component c)
-            {
-                c.gameObject.RemoveComponent(c);
-            }
-            else
-            {
-                obj.destroyed = true;
-            }
-        }
-
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null)
-            {
-                go.transform.root.gameObject.dontDestroyOnLoad = true;
-            }
-        }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            List<T> found = new List<T>();
-            foreach (GameObject go in EngineHost.objects.ToArray())
-            {
-                if (!go.activeInHierarchy)
+                if (c is T t)
                 {
-                    continue;
-                }
-                if (go is T g)
-                {
-                    found.Add(g);
-                }
-                foreach (Component c in go.components)
-                {
-                    if (c is T t)
-                    {
-                        found.Add(t);
-                    }
+                    found.Add(t);
                 }
             }
-            return found.ToArray();
         }
+        return found.ToArray();
+    }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            T[] all = FindObjectsOfType<T>();
-            return all.Length > 0 ? all[0] : null;
-        }
+    public static T FindObjectOfType<T>() where T : Object
+    {
+        T[] all = FindObjectsOfType<T>();
+        return all.Length > 0 ? all[0] : null;
     }
 }

@@ -5,66 +5,50 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public class InputAxis
 {
-    public class InputAxis
+    public string name { get; set; } = "";
+    public string type { get; set; } = "KeyOrMouseButton";
+    public string negativeButton { get; set; } = "";
+    public string positiveButton { get; set; } = "";
+    public int axis { get; set; }
+    public float sensitivity { get; set; } = 1f;
+}
+
+public class ProjectSettings
+{
+    private static Dictionary<string, InputAxis> axes;
+    private static string[] layers;
+
+    public InputAxis[] Axes { get; set; }
+    public string[] Layers { get; set; }
+
+    public static Dictionary<string, InputAxis> AxesByName
     {
-        public string name { get; set; } = "";
-        public string type { get; set; } = "KeyOrMouseButton";
-        public string negativeButton { get; set; } = "";
-        public string positiveButton { get; set; } = "";
-        public int axis { get; set; }
-        public float sensitivity { get; set; } = 1f;
+        get
+        {
+            if (axes == null)
+            {
+                axes = new Dictionary<string, InputAxis>();
+                foreach (InputAxis a in Read("InputManager.json").Axes)
+                {
+                    axes[a.name] = a;
+                }
+            }
+            return axes;
+        }
     }
 
-    public static class ProjectSettings
+    public static string[] LayerNames
     {
-        private static Dictionary<string, InputAxis> axes;
-        private static string[] layers;
+        get { return layers ?? (layers = Read("TagManager.json").Layers); }
+    }
 
-        public static string Folder => Path.Combine(AppContext.BaseDirectory, "ProjectSettings");
-
-        public static Dictionary<string, InputAxis> Axes
-        {
-            get
-            {
-                if (axes == null)
-                {
-                    var d = new Dictionary<string, InputAxis>();
-                    using (JsonDocument doc = Read("InputManager.json"))
-                    {
-                        foreach (JsonElement e in doc.RootElement.GetProperty("axes").EnumerateArray())
-                        {
-                            InputAxis a = e.Deserialize<InputAxis>();
-                            d[a.name] = a;
-                        }
-                    }
-                    axes = d;
-                }
-                return axes;
-            }
-        }
-
-        public static string[] Layers
-        {
-            get
-            {
-                if (layers == null)
-                {
-                    var list = new List<string>();
-                    using (JsonDocument doc = Read("TagManager.json"))
-                    {
-                        foreach (JsonElement e in doc.RootElement.GetProperty("layers").EnumerateArray())
-                        {
-                            list.Add(e.GetString() ?? "");
-                        }
-                    }
-                    layers = list.ToArray();
-                }
-                return layers;
-            }
-        }
-
-        private static JsonDocument Read(string file) => JsonDocument.Parse(File.ReadAllText(Path.Combine(Folder, file)));
+    private static ProjectSettings Read(string file)
+    {
+        string json = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ProjectSettings", file));
+        return JsonSerializer.Deserialize<ProjectSettings>(json, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
     }
 }

@@ -1,31 +1,14 @@
 // Stand-in for Unity's UnityEngine.Ray: an origin and a normalised direction.
-namespace UnityEngine
+namespace UnityEngine;
+
+public struct Ray
 {
-    public struct Ray
+    public Ray(Vector3 origin, Vector3 direction)
     {
-        private Vector3 m_Origin;
-        private Vector3 m_Direction;
-
-        public Ray(Vector3 origin, Vector3 direction)
-        {
-            m_Origin = origin;
-            m_Direction = direction.normalized;
-        }
-
-        public Vector3 origin
-        {
-            get => m_Origin;
-            set => m_Origin = value;
-        }
-
-        public Vector3 direction
-        {
-            get => m_Direction;
-            set => m_Direction = value.normalized;
-        }
-
-        public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
-
-        public override string ToString() => "Origin: " + m_Origin + ", Dir: " + m_Direction;
+        this.origin = origin;
+        this.direction = direction.normalized;
     }
+
+    public Vector3 origin { get; }
+    public Vector3 direction { get; }
 }

@@ -2,99 +2,93 @@
 // Physics.Simulate each fixed step (no collision response; torque treats the inertia as the mass).
 using System;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public enum ForceMode
 {
-    public enum ForceMode
+    Force = 0,
+    Acceleration = 5,
+    Impulse = 1,
+    VelocityChange = 2
+}
+
+public class Rigidbody : Component
+{
+    // Unity's defaults for angularDrag and maxAngularVelocity.
+    private const float AngularDrag = 0.05f;
+    private const float MaxAngularVelocity = 7f;
+
+    [field: NonSerialized] public Vector3 velocity { get; set; }
+    [field: NonSerialized] public Vector3 angularVelocity { get; set; }
+    [field: SerializeField] public float mass { get; set; } = 1f;
+    [field: SerializeField] public bool isKinematic { get; set; }
+    [field: SerializeField] public bool useGravity { get; set; } = true;
+
+    [NonSerialized] private Vector3 pendingAcceleration;
+    [NonSerialized] private Vector3 pendingAngularAcceleration;
+
+    public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
     {
-        Force = 0,
-        Acceleration = 5,
-        Impulse = 1,
-        VelocityChange = 2
+        if (!isKinematic)
+        {
+            velocity = Apply(velocity, force, mode, ref pendingAcceleration);
+        }
     }
 
-    public class Rigidbody : Component
+    public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force)
     {
-        [field: NonSerialized] public Vector3 velocity { get; set; }
-        [field: NonSerialized] public Vector3 angularVelocity { get; set; }
-        [field: SerializeField] public float mass { get; set; } = 1f;
-        [field: SerializeField] public float drag { get; set; }
-        [field: SerializeField] public float angularDrag { get; set; } = 0.05f;
-        [field: SerializeField] public float maxAngularVelocity { get; set; } = 7f;
-        [field: SerializeField] public bool isKinematic { get; set; }
-        [field: SerializeField] public bool useGravity { get; set; } = true;
+        AddForce(transform.rotation * force, mode);
+    }
 
-        [NonSerialized] private Vector3 pendingAcceleration;
-        [NonSerialized] private Vector3 pendingAngularAcceleration;
-
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+    public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+    {
+        if (!isKinematic)
         {
-            if (isKinematic)
-            {
-                return;
-            }
-            Vector3 v = velocity, a = pendingAcceleration;
-            Apply(force, mode, ref v, ref a);
-            velocity = v;
-            pendingAcceleration = a;
+            angularVelocity = ClampSpin(Apply(angularVelocity, torque, mode, ref pendingAngularAcceleration));
         }
+    }
 
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force)
+    private Vector3 Apply(Vector3 rate, Vector3 amount, ForceMode mode, ref Vector3 pending)
+    {
+        float m = mass > 0f ? mass : 1f;
+        switch (mode)
         {
-            AddForce(transform.rotation * force, mode);
+            case ForceMode.Force:
+                pending += amount / m;
+                break;
+            case ForceMode.Acceleration:
+                pending += amount;
+                break;
+            case ForceMode.Impulse:
+                return rate + amount / m;
+            case ForceMode.VelocityChange:
+                return rate + amount;
         }
+        return rate;
+    }
 
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+    private static Vector3 ClampSpin(Vector3 w)
+    {
+        float mag = w.magnitude;
+        return mag > MaxAngularVelocity ? w * (MaxAngularVelocity / mag) : w;
+    }
+
+    internal void Integrate(float step)
+    {
+        Vector3 a = pendingAcceleration;
+        Vector3 aa = pendingAngularAcceleration;
+        pendingAcceleration = pendingAngularAcceleration = Vector3.zero;
+        if (isKinematic)
         {
-            if (isKinematic)
-            {
-                return;
-            }
-            Vector3 w = angularVelocity, a = pendingAngularAcceleration;
-            Apply(torque, mode, ref w, ref a);
-            angularVelocity = ClampSpin(w);
-            pendingAngularAcceleration = a;
+            return;
         }
-
-        private void Apply(Vector3 amount, ForceMode mode, ref Vector3 rate, ref Vector3 pending)
+        velocity += (useGravity ? a + Physics.gravity : a) * step;
+        angularVelocity = ClampSpin((angularVelocity + aa * step) * Math.Max(0f, 1f - AngularDrag * step));
+        transform.position += velocity * step;
+        float spin = angularVelocity.magnitude;
+        if (spin > 0f)
         {
-            float m = mass > 0f ? mass : 1f;
-            switch (mode)
-            {
-                case ForceMode.Force: pending += amount / m; break;
-                case ForceMode.Acceleration: pending += amount; break;
-                case ForceMode.Impulse: rate += amount / m; break;
-                case ForceMode.VelocityChange: rate += amount; break;
-            }
-        }
-
-        private Vector3 ClampSpin(Vector3 w)
-        {
-            float mag = w.magnitude;
-            return mag > maxAngularVelocity && mag > 0f ? w * (maxAngularVelocity / mag) : w;
-        }
-
-        internal void Integrate(float step)
-        {
-            Vector3 a = pendingAcceleration, aa = pendingAngularAcceleration;
-            pendingAcceleration = pendingAngularAcceleration = Vector3.zero;
-            if (isKinematic)
-            {
-                return;
-            }
-            Vector3 v = velocity + a * step;
-            if (useGravity)
-            {
-                v += Physics.gravity * step;
-            }
-            velocity = v * Math.Max(0f, 1f - drag * step);
-            angularVelocity = ClampSpin((angularVelocity + aa * step) * Math.Max(0f, 1f - angularDrag * step));
-            Transform t = transform;
-            t.position += velocity * step;
-            float spin = angularVelocity.magnitude;
-            if (spin > 0f)
-            {
-                t.rotation = Quaternion.AngleAxis(spin * step * (180f / MathF.PI), angularVelocity / spin) * t.rotation;
-            }
+            transform.rotation = Quaternion.AngleAxis(spin * step * Mathf.Rad2Deg, angularVelocity / spin) * transform.rotation;
         }
     }
 }

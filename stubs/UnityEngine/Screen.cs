@@ -1,17 +1,14 @@
 // Stand-in for Unity's UnityEngine.Screen: the window size, set by the host (default 1280x720).
-namespace UnityEngine
-{
-    public static class Screen
-    {
-        public static int width { get; private set; } = 1280;
-        public static int height { get; private set; } = 720;
-        public static bool fullScreen { get; set; }
+namespace UnityEngine;
 
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            Screen.width = width;
-            Screen.height = height;
-            fullScreen = fullscreen;
-        }
+public static class Screen
+{
+    public static int width { get; private set; } = 1280;
+    public static int height { get; private set; } = 720;
+
+    public static void SetResolution(int width, int height, bool fullscreen)
+    {
+        Screen.width = width;
+        Screen.height = height;
     }
 }

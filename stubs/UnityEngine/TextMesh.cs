@@ -1,11 +1,10 @@
 // Stand-in for Unity's UnityEngine.TextMesh: holds the 3D text and its look; nothing is drawn.
-namespace UnityEngine
+namespace UnityEngine;
+
+public class TextMesh : Component
 {
-    public class TextMesh : Component
-    {
-        [field: SerializeField] public string text { get; set; } = "";
-        [field: SerializeField] public Color color { get; set; } = Color.white;
-        [field: SerializeField] public float characterSize { get; set; } = 1f;
-        [field: SerializeField] public int fontSize { get; set; }
-    }
+    [field: SerializeField] public string text { get; set; } = "";
+    [field: SerializeField] public Color color { get; set; } = Color.white;
+    [field: SerializeField] public float characterSize { get; set; } = 1f;
+    [field: SerializeField] public int fontSize { get; set; }
 }

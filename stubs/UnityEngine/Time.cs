@@ -1,23 +1,18 @@
 // Stand-in for Unity's UnityEngine.Time: frame clock advanced by EngineHost.Step.
-namespace UnityEngine
+namespace UnityEngine;
+
+public static class Time
 {
-    public static class Time
+    internal static double timeAsDouble;
+
+    public static float time { get { return (float)timeAsDouble; } }
+    public static float deltaTime { get; internal set; }
+    public static float fixedDeltaTime { get; set; } = 0.02f;
+
+    internal static void Reset()
     {
-        internal static double timeAsDouble;
-
-        public static float time { get { return (float)timeAsDouble; } }
-        public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static int frameCount { get; internal set; }
-
-        internal static void Reset()
-        {
-            timeAsDouble = 0;
-            deltaTime = 0f;
-            unscaledDeltaTime = 0f;
-            fixedDeltaTime = 0.02f;
-            frameCount = 0;
-        }
+        timeAsDouble = 0;
+        deltaTime = 0f;
+        fixedDeltaTime = 0.02f;
     }
 }

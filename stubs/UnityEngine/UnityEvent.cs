@@ -2,111 +2,103 @@
 using System;
 using System.Collections.Generic;
 
-namespace UnityEngine.Events
+namespace UnityEngine.Events;
+
+public delegate void UnityAction();
+public delegate void UnityAction<T0>(T0 arg0);
+public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+[Serializable]
+public abstract class UnityEventBase
 {
-    public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+    [NonSerialized]
+    private List<Delegate> listeners;
 
-    [Serializable]
-    public abstract class UnityEventBase
+    private List<Delegate> Listeners
     {
-        [NonSerialized]
-        private List<Delegate> listeners;
+        get { return listeners ?? (listeners = new List<Delegate>()); }
+    }
 
-        private List<Delegate> Listeners
+    protected void Add(Delegate listener)
+    {
+        if (listener != null)
         {
-            get { return listeners ?? (listeners = new List<Delegate>()); }
-        }
-
-        protected void Add(Delegate listener)
-        {
-            if (listener != null)
-            {
-                Listeners.Add(listener);
-            }
-        }
-
-        protected void Remove(Delegate listener)
-        {
-            int index = Listeners.LastIndexOf(listener);
-            if (index >= 0)
-            {
-                listeners.RemoveAt(index);
-            }
-        }
-
-        public void RemoveAllListeners()
-        {
-            Listeners.Clear();
-        }
-
-        // A snapshot, so listeners added or removed while invoking don't disturb the running Invoke.
-        protected Delegate[] Snapshot()
-        {
-            return Listeners.ToArray();
-        }
-
-        internal void CopyListenersTo(UnityEventBase target, Dictionary<Object, Object> map)
-        {
-            target.listeners = new List<Delegate>();
-            foreach (Delegate d in Listeners)
-            {
-                Object mapped;
-                if (d.Target is Object o && map.TryGetValue(o, out mapped))
-                {
-                    target.listeners.Add(Delegate.CreateDelegate(d.GetType(), mapped, d.Method));
-                }
-                else
-                {
-                    target.listeners.Add(d);
-                }
-            }
+            Listeners.Add(listener);
         }
     }
 
-    [Serializable]
-    public class UnityEvent : UnityEventBase
+    protected void Remove(Delegate listener)
     {
-        public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
-
-        public void Invoke()
+        int index = Listeners.LastIndexOf(listener);
+        if (index >= 0)
         {
-            foreach (Delegate d in Snapshot())
-            {
-                ((UnityAction)d)();
-            }
+            listeners.RemoveAt(index);
         }
     }
 
-    [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
+    // A snapshot, so listeners added or removed while invoking don't disturb the running Invoke.
+    protected Delegate[] Snapshot()
     {
-        public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
+        return Listeners.ToArray();
+    }
 
-        public void Invoke(T0 arg0)
+    internal void CopyListenersTo(UnityEventBase target, Dictionary<Object, Object> map)
+    {
+        target.listeners = new List<Delegate>();
+        foreach (Delegate d in Listeners)
         {
-            foreach (Delegate d in Snapshot())
+            Object mapped;
+            if (d.Target is Object o && map.TryGetValue(o, out mapped))
             {
-                ((UnityAction<T0>)d)(arg0);
+                target.listeners.Add(Delegate.CreateDelegate(d.GetType(), mapped, d.Method));
+            }
+            else
+            {
+                target.listeners.Add(d);
             }
         }
     }
+}
 
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
+[Serializable]
+public class UnityEvent : UnityEventBase
+{
+    public void AddListener(UnityAction call) { Add(call); }
+    public void RemoveListener(UnityAction call) { Remove(call); }
+
+    public void Invoke()
     {
-        public void AddListener(UnityAction<T0, T1> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { Remove(call); }
-
-        public void Invoke(T0 arg0, T1 arg1)
+        foreach (Delegate d in Snapshot())
         {
-            foreach (Delegate d in Snapshot())
-            {
-                ((UnityAction<T0, T1>)d)(arg0, arg1);
-            }
+            ((UnityAction)d)();
+        }
+    }
+}
+
+[Serializable]
+public class UnityEvent<T0> : UnityEventBase
+{
+    public void AddListener(UnityAction<T0> call) { Add(call); }
+
+    public void Invoke(T0 arg0)
+    {
+        foreach (Delegate d in Snapshot())
+        {
+            ((UnityAction<T0>)d)(arg0);
+        }
+    }
+}
+
+[Serializable]
+public class UnityEvent<T0, T1> : UnityEventBase
+{
+    public void AddListener(UnityAction<T0, T1> call) { Add(call); }
+
+    public void Invoke(T0 arg0, T1 arg1)
+    {
+        foreach (Delegate d in Snapshot())
+        {
+            ((UnityAction<T0, T1>)d)(arg0, arg1);
         }
     }
 }

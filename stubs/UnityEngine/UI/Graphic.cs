@@ -1,22 +1,21 @@
 // Stand-in for Unity's UnityEngine.UI.Graphic, Text and CanvasScaler: UI elements hold their values; nothing is
 // drawn. A Graphic's screen rectangle (RectTransform world corners) is what EventSystem hit-tests.
-namespace UnityEngine.UI
+namespace UnityEngine.UI;
+
+public class Graphic : MonoBehaviour
 {
-    public class Graphic : MonoBehaviour
-    {
-        [field: SerializeField] public Color color { get; set; } = Color.white;
-        [field: SerializeField] public bool raycastTarget { get; set; } = true;
+    [field: SerializeField] public Color color { get; set; } = Color.white;
+    [field: SerializeField] public bool raycastTarget { get; set; } = true;
 
-        public RectTransform rectTransform { get { return transform as RectTransform; } }
-    }
+    public RectTransform rectTransform { get { return transform as RectTransform; } }
+}
 
-    public class Text : Graphic
-    {
-        [field: SerializeField] public string text { get; set; } = "";
-        [field: SerializeField] public int fontSize { get; set; } = 14;
-    }
+public class Text : Graphic
+{
+    [field: SerializeField] public string text { get; set; } = "";
+    [field: SerializeField] public int fontSize { get; set; } = 14;
+}
 
-    public class CanvasScaler : MonoBehaviour
-    {
-    }
+public class CanvasScaler : MonoBehaviour
+{
 }
