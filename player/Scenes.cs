@@ -137,7 +137,6 @@ public static class Scenes
         gameTags.Prefab = tagPrefab;
         gameTags.ShowCurve = Curve();
         gameTags.HideCurve = Curve();
-        gameTags.Offset = new Vector3(0f, 30f, 0f);
         Vector3 hintPosition = new Vector3(Screen.width * 0.5f, 40f, 0f);
         GameObject touchHint = Label("Touch Hint", hud.transform, hintPosition, "Swipe to turn the view, pinch to zoom").gameObject;
         GameObject keyHint = Label("Key Hint", hud.transform, hintPosition, "Left/Right turn the view, the wheel zooms, Esc opens the menu").gameObject;
