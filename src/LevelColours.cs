@@ -94,7 +94,7 @@ public class LevelColours : MonoBehaviour
     /// </summary>
     Color GetCombinedColour()
     {
-        Color combinedColour = Color.black;
+        Color combinedColour = Color.clear;
 
         for (int i = 0; i < ColourMachines.Length; i++)
         {
