@@ -1,7 +1,8 @@
 // The game scene's levels: objects, togglers, rules, solve steps and the way on to the next level.
 // Commands that play each level through (`click NAME [x y z]` aims at a local point):
 //  1 bedroom:  click BedroomLamp / wait 0.5 / click BedroomDoor / wait 2
-//              (clicking elsewhere in the dark shows the hint; the door alone says it is too dark)
+//              (clicking elsewhere in the dark shows the hint; the door alone says it is too dark;
+//               key L also switches the lamp)
 //  2 kitchen:  click KitchenTap / wait 2 / click KitchenMop / wait 2
 //  3 gardens:  click GardensTree 1.5 3.5 0.5 / click GardensTree 3.5 4.5 0.5 / click GardensTree 2.5 5.5 0.5 / wait 2
 //              (secret: before the last apple, click GardensClock, then click GardensWristLeg;
@@ -102,6 +103,7 @@ public static class Levels
         bedroom.GameTagTrigger = TagTrigger(Box("BedroomHint", t, new Vector3(0, 0.05f, -1.5f), new Vector3(2, 0.1f, 1), Grey, false),
             "It's pitch dark. Where is that lamp?");
 
+        lamp.BoundKeys = new[] { KeyCode.L };
         level.States.AddRange(Flips(lamp, "off", "on"));
         level.States.Add(Flip(door, "closed", "open", null, When(lamp, "on", "Too dark to find the handle. Turn on the lamp first.")));
         level.SolveSteps.Add(Step(lamp));
@@ -144,6 +146,7 @@ public static class Levels
 
         level.States.AddRange(Flips(tap, "off", "on"));
         level.States.Add(Flip(mop, "standing", "mopping", null, When(tap, "on", "The floor is dry. Nothing to mop yet.")));
+        level.SolveSteps.Add(new AutoTrigger { Description = "look around", RotateCameraCW = true });
         level.SolveSteps.Add(Step(tap, 1.8f));
         level.SolveSteps.Add(Step(mop));
         level.OnLevelReset.AddListener(kitchen.HideWetFloor);

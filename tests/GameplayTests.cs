@@ -89,6 +89,26 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
+    public void BoundKeyRunsItsToggler()
+    {
+        StartGame();
+        Run("wait 0.1", "key L", "wait 0.3");
+        Assert.Equal("on", State("BedroomLamp"));
+    }
+
+    [Fact]
+    public void AutoSolveTurnsTheCameraAndWaitsForTheTurn()
+    {
+        StartGame("kitchen");
+        Run("key Escape", "click Solve", "key Escape");
+        Assert.Equal(CameraControlOrientations.East, CameraControl.singleton.Orientation);
+        Run("wait 0.4");
+        Assert.Equal("off", State("KitchenTap"));
+        Run("wait 0.2");
+        Assert.Equal("on", State("KitchenTap"));
+    }
+
+    [Fact]
     public void AutoSolveWaitsForTheLastStepToFinish()
     {
         StartGame("factory");
