@@ -1,3 +1,4 @@
+// The menus, keypad, game tags, touch input and effects, driven through the player's commands.
 using System.IO;
 using System.Text.RegularExpressions;
 using UnityEngine;
