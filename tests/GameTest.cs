@@ -66,7 +66,7 @@ public abstract class GameTest : IDisposable
 
     protected static string State(string objectName)
     {
-        return Find(objectName).GetComponent<TogglerTrigger>().Toggler.CurrentState;
+        return Find(objectName).GetComponent<StateToggler>().CurrentState;
     }
 
     public void Dispose()

@@ -27,11 +27,6 @@ public class LevelTests : GameTest
         return count;
     }
 
-    static string Toggler(string name)
-    {
-        return Find(name).GetComponent<StateToggler>().CurrentState;
-    }
-
     static Color Colour(string name)
     {
         return Find(name).GetComponent<Renderer>().sharedMaterial.color;
@@ -51,13 +46,13 @@ public class LevelTests : GameTest
         Assert.Equal(17, Voxels("GardensTree"));
         Run(Apple1, "click GardensTree 0.5 3.5 0.5", Apple2);
         Assert.Equal(16, Voxels("GardensTree"));
-        Assert.Equal("apples", Toggler("GardensTree"));
+        Assert.Equal("apples", State("GardensTree"));
         Menu("Restart");
         Assert.Equal(18, Voxels("GardensTree"));
         Run(Apple1, Apple2, Apple3);
         Volume tree = Find("GardensTree").GetComponent<Volume>();
         Assert.Equal(2, tree.CurrentFrame);
-        Assert.Equal("summer", Toggler("GardensTree"));
+        Assert.Equal("summer", State("GardensTree"));
         Assert.Contains("The Colour Machine", Run("wait 2"));
     }
 
@@ -88,11 +83,11 @@ public class LevelTests : GameTest
         Run("click ColoursValve1", "wait 1");
         Assert.Equal(Color.red, Colour("ColoursMachine1"));
         AssertRgb(2f / 3, 0, 1f / 3, "ColoursIndicator");
-        Assert.Equal("on", Toggler("ColoursLamp1"));
+        Assert.Equal("on", State("ColoursLamp1"));
         Run("click ColoursValve1", "wait 1");
         Assert.Equal(Color.green, Colour("ColoursMachine1"));
         Assert.Equal(240f, Find("ColoursValve1").transform.localRotation.eulerAngles.z, 1);
-        Assert.Equal("off", Toggler("ColoursLamp1"));
+        Assert.Equal("off", State("ColoursLamp1"));
         Run("click ColoursValve1", "click ColoursValve1", "click ColoursValve2", "click ColoursValve2", "click ColoursValve3");
         Assert.Contains("The Colour Machine", Run("wait 1"));
         Run("click ColoursValve3");
@@ -104,11 +99,11 @@ public class LevelTests : GameTest
     {
         StartGame("colours");
         Run("click ColoursValve1", "click ColoursValve1", "click ColoursValve2", "click ColoursValve2");
-        Assert.Equal("off", Toggler("ColoursSecretLamp"));
+        Assert.Equal("off", State("ColoursSecretLamp"));
         Assert.Contains("The machine hums a secret tune.", Run("click ColoursValve3"));
-        Assert.Equal("on", Toggler("ColoursSecretLamp"));
+        Assert.Equal("on", State("ColoursSecretLamp"));
         Run("wait 0.5", "click ColoursValve3");
-        Assert.Equal("off", Toggler("ColoursSecretLamp"));
+        Assert.Equal("off", State("ColoursSecretLamp"));
     }
 
     [Fact]

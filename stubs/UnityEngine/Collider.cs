@@ -42,10 +42,9 @@ public class BoxCollider : Collider
         {
             return false;
         }
-        Quaternion inv = Quaternion.Inverse(transform.rotation);
-        Vector3 o = inv * (ray.origin - transform.position);
-        Vector3 d = inv * ray.direction;
-        float[] lo = { o.x / s.x - center.x, o.y / s.y - center.y, o.z / s.z - center.z };
+        Vector3 o = transform.InverseTransformPoint(ray.origin) - center;
+        Vector3 d = Quaternion.Inverse(transform.rotation) * ray.direction;
+        float[] lo = { o.x, o.y, o.z };
         float[] ld = { d.x / s.x, d.y / s.y, d.z / s.z };
         float[] half = { Math.Abs(size.x) / 2f, Math.Abs(size.y) / 2f, Math.Abs(size.z) / 2f };
         float tEnter = float.NegativeInfinity;

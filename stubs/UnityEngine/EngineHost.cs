@@ -35,13 +35,7 @@ public static class EngineHost
         }
         Application.isPlaying = true;
         pendingScene = null;
-        foreach (GameObject go in objects.ToArray())
-        {
-            if (go.transform.parent == null && !go.dontDestroyOnLoad)
-            {
-                go.DestroyNow();
-            }
-        }
+        DestroyRoots(false);
         deferDepth++;
         try
         {
@@ -107,15 +101,21 @@ public static class EngineHost
         }
     }
 
-    public static void Reset()
+    // Destroys every root object with its children; a scene load keeps those marked DontDestroyOnLoad.
+    private static void DestroyRoots(bool includeDontDestroyOnLoad)
     {
         foreach (GameObject go in objects.ToArray())
         {
-            if (go.transform.parent == null)
+            if (go.transform.parent == null && (includeDontDestroyOnLoad || !go.dontDestroyOnLoad))
             {
                 go.DestroyNow();
             }
         }
+    }
+
+    public static void Reset()
+    {
+        DestroyRoots(true);
         objects.Clear();
         scenes.Clear();
         pendingDestroys.Clear();
