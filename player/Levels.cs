@@ -135,7 +135,7 @@ public static class Levels
 
         GameObject tapBox = Box("KitchenTap", t, new Vector3(-2, 1.5f, 1.2f), new Vector3(0.4f, 0.4f, 0.4f), Color.white);
         StateToggler tap = Clickable(tapBox, "kitchen-tap",
-            State("off", null, Particles(water, false)),
+            State("off", kitchen.HideWetFloor, Particles(water, false)),
             State("on", kitchen.ShowWetFloor, Particles(water, true)));
 
         GameObject mopBox = Box("KitchenMop", t, new Vector3(3, 1, 0.5f), new Vector3(0.3f, 2, 0.3f), Brown);
@@ -248,6 +248,7 @@ public static class Levels
             GameObject body = Box("ColoursMachine" + n, t, new Vector3(x, 2, 1), new Vector3(1.5f, 2, 1), Grey, false);
             GameObject valveBox = Box("ColoursValve" + n, t, new Vector3(x, 1, -0.5f), new Vector3(0.8f, 0.8f, 0.2f), Color.red);
             TextMesh letter = Empty("ColoursLetter" + n, t, new Vector3(x, 3.3f, 0.4f)).AddComponent<TextMesh>();
+            letter.gameObject.AddComponent<MeshRenderer>().sharedMaterial = Mat(Color.white);
 
             LevelColoursMachine machine = body.AddComponent<LevelColoursMachine>();
             machine.MainMachine = colours;
@@ -488,6 +489,7 @@ public static class Levels
         MakeInteractable(noteBox);
         GameTagTrigger note = TagTrigger(noteBox, "");
         TextMesh noteText = Empty("OfficeNoteText", t, new Vector3(-1.5f, 1.2f, 0.6f)).AddComponent<TextMesh>();
+        noteText.gameObject.AddComponent<MeshRenderer>().sharedMaterial = Mat(Color.black);
         generator.OnGenerated.AddListener(password =>
         {
             note.SetMessage("A sticky note: " + password);

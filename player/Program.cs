@@ -23,6 +23,8 @@ public static class Program
         {
             Console.Write(runner.Run(line));
         }
+        // Unity destroys the loaded scene's objects when the game quits, so their OnDestroy runs.
+        EngineHost.Reset();
         return 0;
     }
 

@@ -162,6 +162,7 @@ public static class Scenes
         CameraControl cameraControl = mainCameraObject.AddComponent<CameraControl>();
         cameraControl.Camera = mainCamera;
         cameraControl.RotationCurve = Curve();
+        cameraControl.ZoomSpeed = 0.0025f;
 
         GameObject introObject = Empty("Chapter Intro", mainCameraObject.transform, new Vector3(-0.6f, 0.8f, 6f));
         introObject.SetActive(false);
@@ -173,6 +174,10 @@ public static class Scenes
             "###");
         VoxelBuilder intro = introObject.AddComponent<VoxelBuilder>();
         intro.BuildDuration = 1f;
+        TaskTimer introTimer = new GameObject("Chapter Intro Timer").AddComponent<TaskTimer>();
+        introTimer.Delay = 2f;
+        introTimer.Trigger.AddListener(intro.Hide);
+        intro.OnShown.AddListener(introTimer.StartTimer);
 
         LevelChanger levelChanger = new GameObject("Level Changer").AddComponent<LevelChanger>();
         levelChanger.MainCamera = mainCamera;
@@ -197,6 +202,8 @@ public static class Scenes
         // In-game menu: options in front of the UI camera, hidden until toggled.
         InGameMenu inGameMenu = new GameObject("In-Game Menu").AddComponent<InGameMenu>();
         Transform panel = Empty("Menu Panel", uiCameraObject.transform, new Vector3(0f, 0f, 4f)).transform;
+        // Covers the view between the options and the rotation buttons, so the pointer reaches no button.
+        Box("Menu Panel Backdrop", panel, new Vector3(0f, 0f, 0.5f), new Vector3(20f, 12f, 0.01f), new Color(0f, 0f, 0f, 0.5f), true, ui);
         Vector3 size = new Vector3(2f, 0.45f, 0.1f);
         Option("Resume", panel, new Vector3(0f, 0.9f, 0f), size).OnClick.AddListener(inGameMenu.Toggle);
         Option("Restart", panel, new Vector3(0f, 0.3f, 0f), size).OnClick.AddListener(levelChanger.RestartCurrentLevel);

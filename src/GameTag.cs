@@ -78,7 +78,7 @@ public class GameTag : MonoBehaviour
         }
         else if (phase == Phase.Hiding)
         {
-            scale = tags.HideCurve.Evaluate(phaseTime / tags.HideDuration);
+            scale = 1f - tags.HideCurve.Evaluate(phaseTime / tags.HideDuration);
         }
         transform.localScale = Vector3.one * scale;
         UpdatePosition();

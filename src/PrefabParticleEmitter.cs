@@ -78,7 +78,7 @@ public class PrefabParticleEmitter : MonoBehaviour
   void Update()
   {
     // Make sure we are not above the max alive count
-    while (objectsEmitted.Count >= MaxAlive)
+    while (objectsEmitted.Count > MaxAlive)
     {
       DestroyParticle(0);
     }

@@ -1,4 +1,5 @@
 // Starting, clicking, restarting, auto-solving, moving between levels, the camera and the event log.
+using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -34,6 +35,8 @@ public class GameplayTests : GameTest
         Assert.Contains("level \"The Bedroom\"", Run("wait 0.1"));
         Assert.NotNull(Find("Chapter Intro"));
         Assert.Contains("\"bedroom\"", Saved());
+        Run("wait 4");
+        Assert.Null(Find("Chapter Intro"));
     }
 
     [Fact]
@@ -187,5 +190,26 @@ public class GameplayTests : GameTest
         Run("key Escape", "click Main menu");
         Assert.Null(Find<PlayerController>());
         Assert.Equal(printed + 1, Logs.Count(l => l.StartsWith("EVENTS (")));
+    }
+
+    [Fact]
+    public void PlayerPrintsTheEventLogWhenItsInputEnds()
+    {
+        TextReader input = Console.In;
+        TextWriter output = Console.Out;
+        StringWriter printed = new StringWriter();
+        Console.SetIn(new StringReader("wait 4\nclick New game\nwait 2\nclick BedroomLamp\n"));
+        Console.SetOut(printed);
+        try
+        {
+            Program.Main(new string[0]);
+        }
+        finally
+        {
+            Console.SetIn(input);
+            Console.SetOut(output);
+        }
+        string text = printed.ToString();
+        Assert.Contains("bedroom-lamp", text.Substring(text.LastIndexOf("EVENTS (")));
     }
 }

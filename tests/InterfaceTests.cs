@@ -30,13 +30,19 @@ public class InterfaceTests : GameTest
         Run("swipe -200 0", "wait 1");
         Assert.Equal(start, CameraControl.singleton.Orientation);
         float distance = CameraControl.singleton.Distance;
-        Run("pinch 100 200");
+        Run("pinch 100 110");
         float zoomed = CameraControl.singleton.Distance;
-        Assert.True(zoomed < distance);
+        Assert.InRange(distance - zoomed, 1f, 5f);
         Run("wait 0.5");
         Assert.Equal(zoomed, CameraControl.singleton.Distance);
-        Run("pinch 200 100");
-        Assert.True(CameraControl.singleton.Distance > zoomed);
+        Run("scroll -3");
+        Assert.Equal(zoomed + 3f, CameraControl.singleton.Distance, 3);
+        Run("pinch 110 100");
+        Assert.True(CameraControl.singleton.Distance > zoomed + 3f);
+
+        // A touch taps where it is, not where the mouse last clicked.
+        Run("key Escape", "click Resume", "key Escape", "swipe 0 -200");
+        Assert.NotNull(Find("Menu Panel"));
     }
 
     [Fact]
@@ -46,8 +52,10 @@ public class InterfaceTests : GameTest
         Run("key Escape");
         Assert.NotNull(Find("Menu Panel"));
         Assert.False(PlayerController.IsEnabled);
-        Run("click KitchenTap");
+        CameraControlOrientations orientation = CameraControl.singleton.Orientation;
+        Run("click KitchenTap", "click Rotate Left");
         Assert.Equal("off", State("KitchenTap"));
+        Assert.Equal(orientation, CameraControl.singleton.Orientation);
         Run("key Escape", "click KitchenTap");
         Assert.Null(Find("Menu Panel"));
         Assert.Equal("on", State("KitchenTap"));
@@ -112,7 +120,9 @@ public class InterfaceTests : GameTest
         Assert.Equal(1, Count(screen, "tag \"A sticky note"));
         Assert.Equal(3, Count(screen, "tag \"") + Count(screen, "Something opened"));
         Run("wait 1.2");
+        float hiding = tag.transform.localScale.x;
         Assert.Equal(1, Count(Run("wait 0.1"), "tag \"A sticky note"));
+        Assert.True(tag.transform.localScale.x < hiding && hiding < 1f);
         Assert.DoesNotContain("tag \"", Run("wait 1"));
     }
 
@@ -182,10 +192,10 @@ public class InterfaceTests : GameTest
     {
         StartGame("invaders");
         string container = "look Particles Container (InvadersExplosion)";
-        Run("click Invader1", "wait 0.3");
+        Run("click Invader1", "click Invader2", "click Invader3", "wait 0.2");
         Assert.Equal(0, Count(Run(container), "InvadersDebris"));
-        Run("wait 0.15");
-        Assert.InRange(Count(Run(container), "InvadersDebris"), 4, 5);
+        Run("wait 0.25");
+        Assert.Equal(15, Count(Run(container), "InvadersDebris"));
         Assert.Equal(0, Count(Run("wait 1", container), "InvadersDebris"));
     }
 

@@ -76,7 +76,10 @@ public class LevelTests : GameTest
     public void ColoursValvesCycleTowardThePasswordsTargets()
     {
         StartGame("colours");
-        Assert.Equal("rgb", string.Concat(Enumerable.Range(1, 3).Select(i => Find("ColoursLetter" + i).GetComponent<TextMesh>().text)));
+        for (int i = 0; i < 3; i++)
+        {
+            Assert.Contains("text \"" + "rgb"[i] + "\"", Run("look ColoursLetter" + (i + 1)));
+        }
         Assert.Equal(new Color(1f / 3, 1f / 3, 1f / 3), Colour("ColoursTarget"));
         AssertRgb(1f / 3, 0, 2f / 3, "ColoursIndicator");
         Assert.Contains("Red, green, blue.", Run("click ColoursNote"));
@@ -186,6 +189,11 @@ public class LevelTests : GameTest
         Run("wait 0.5");
         Assert.NotNull(Find("KitchenPuddle2"));
         Assert.Null(Find("KitchenPuddle3"));
+        Run("click KitchenTap", "wait 1");
+        Assert.Null(Find("KitchenPuddle1"));
+        Assert.Null(Find("KitchenPuddle3"));
+        Assert.Contains("The floor is dry", Run("click KitchenMop"));
+        Run("click KitchenTap", "wait 0.7");
         Menu("Restart");
         Run("wait 1");
         Assert.Null(Find("KitchenPuddle1"));

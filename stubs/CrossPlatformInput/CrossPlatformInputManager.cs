@@ -12,11 +12,11 @@ public static class CrossPlatformInputManager
         virtualAxes[name] = value;
     }
 
-    // A name set by SetAxis reads that value; others read UnityEngine.Input's axis.
+    // A name set by SetAxis to a non-zero value reads that value; at rest it reads UnityEngine.Input's axis.
     public static float GetAxis(string name)
     {
         float value;
-        if (virtualAxes.TryGetValue(name, out value))
+        if (virtualAxes.TryGetValue(name, out value) && value != 0f)
         {
             return value;
         }

@@ -32,7 +32,15 @@ public static class Input
 
     public static void SetScroll(float delta) => scroll = delta;
 
-    public static void SetTouches(params Touch[] touches) => frameTouches = touches ?? new Touch[0];
+    // Like Unity's mouse simulation, the mouse follows the first touch while one is down.
+    public static void SetTouches(params Touch[] touches)
+    {
+        frameTouches = touches ?? new Touch[0];
+        if (frameTouches.Length > 0)
+        {
+            mouse = new Vector3(frameTouches[0].position.x, frameTouches[0].position.y, 0f);
+        }
+    }
 
     public static void EndFrame()
     {
