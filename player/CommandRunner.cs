@@ -179,12 +179,10 @@ public class CommandRunner
         get { return new Vector2(Screen.width * 0.5f, Screen.height * 0.5f); }
     }
 
-    static Touch MakeTouch(int finger, Vector2 position, Vector2 delta, TouchPhase phase)
+    static Touch MakeTouch(Vector2 position, TouchPhase phase)
     {
         Touch touch = new Touch();
-        touch.fingerId = finger;
         touch.position = position;
-        touch.deltaPosition = delta;
         touch.phase = phase;
         return touch;
     }
@@ -194,14 +192,14 @@ public class CommandRunner
         const int steps = 5;
         Vector2 start = Centre;
         Vector2 step = new Vector2(dx, dy) / steps;
-        Input.SetTouches(MakeTouch(0, start, Vector2.zero, TouchPhase.Began));
+        Input.SetTouches(MakeTouch(start, TouchPhase.Began));
         Frames(1);
         for (int i = 1; i <= steps; i++)
         {
-            Input.SetTouches(MakeTouch(0, start + step * i, step, TouchPhase.Moved));
+            Input.SetTouches(MakeTouch(start + step * i, TouchPhase.Moved));
             Frames(1);
         }
-        Input.SetTouches(MakeTouch(0, start + step * steps, Vector2.zero, TouchPhase.Ended));
+        Input.SetTouches(MakeTouch(start + step * steps, TouchPhase.Ended));
         Frames(1);
         Input.SetTouches();
         Frames(1);
@@ -211,15 +209,12 @@ public class CommandRunner
     {
         const int steps = 6;
         Vector2 centre = Centre;
-        Vector2 previous = Vector2.zero;
         for (int i = 0; i <= steps + 1; i++)
         {
             float distance = Mathf.Lerp(from, to, Mathf.Min(i, steps) / (float)steps);
             Vector2 half = new Vector2(distance * 0.5f, 0f);
             TouchPhase phase = i == 0 ? TouchPhase.Began : (i > steps ? TouchPhase.Ended : TouchPhase.Moved);
-            Vector2 delta = i == 0 ? Vector2.zero : half - previous;
-            Input.SetTouches(MakeTouch(0, centre - half, -delta, phase), MakeTouch(1, centre + half, delta, phase));
-            previous = half;
+            Input.SetTouches(MakeTouch(centre - half, phase), MakeTouch(centre + half, phase));
             Frames(1);
         }
         Input.SetTouches();

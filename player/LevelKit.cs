@@ -217,7 +217,6 @@ public static class LevelKit
         GameObject gameObject = Empty("Level " + displayName, root, new Vector3(60 * index, 0, 0));
         AudioSource music = gameObject.AddComponent<AudioSource>();
         music.loop = true;
-        music.playOnAwake = false;
         music.volume = 0.8f;
         Level level = gameObject.AddComponent<Level>();
         level.LevelId = id;

@@ -88,7 +88,6 @@ public static class Levels
         GameObject lampBox = Box("BedroomLamp", t, new Vector3(-3, 0.6f, 0), new Vector3(0.6f, 1.2f, 0.6f), Color.yellow);
         Light light = Lamp("BedroomLight", t, new Vector3(-3, 2.5f, 0), 0);
         AudioSource click = lampBox.AddComponent<AudioSource>();
-        click.playOnAwake = false;
         StateToggler lamp = Clickable(lampBox, "bedroom-lamp",
             State("off", () => bedroom.SetIsDarknessOn(true), Shine(light, 0)),
             State("on", () => bedroom.SetIsDarknessOn(false), Shine(light, 1.2f)));

@@ -26,7 +26,6 @@ public static class Scenes
         GameObject menuCameraObject = Empty("Menu Camera", null, new Vector3(0f, 0f, -8f));
         Camera menuCamera = menuCameraObject.AddComponent<Camera>();
         menuCamera.cullingMask = 1 << ui;
-        menuCamera.depth = 1f;
         MenuOptionsClicker clicker = menuCameraObject.AddComponent<MenuOptionsClicker>();
         clicker.MenuCamera = menuCamera;
         clicker.ClickSound = menuCameraObject.AddComponent<AudioSource>();
@@ -124,7 +123,6 @@ public static class Scenes
         // HUD: a screen-space canvas (positions are screen pixels).
         GameObject hud = new GameObject("HUD", typeof(RectTransform));
         Text levelName = Label("Level Name", hud.transform, new Vector3(Screen.width * 0.5f, Screen.height - 40f, 0f), "");
-        levelName.fontSize = 32;
         GameObject tagPrefab = new GameObject("Game Tag", typeof(RectTransform));
         tagPrefab.transform.SetParent(prefabs.transform, false);
         GameTag tag = tagPrefab.AddComponent<GameTag>();
@@ -147,7 +145,6 @@ public static class Scenes
         uiCamera.cullingMask = 1 << ui;
         uiCamera.nearClipPlane = 0.1f;
         uiCamera.farClipPlane = 100f;
-        uiCamera.depth = 1f;
         UICamera uiCameraControl = uiCameraObject.AddComponent<UICamera>();
         uiCameraControl.Camera = uiCamera;
         uiCameraControl.Backdrop = Box("Backdrop", null, new Vector3(0f, 1000f, 20f), new Vector3(100f, 100f, 0.01f), new Color(0f, 0f, 0f, 0.7f), false, ui);
@@ -247,7 +244,6 @@ public static class Scenes
         digit.layer = ui;
         TextMesh digitText = digit.AddComponent<TextMesh>();
         digitText.text = "_";
-        digitText.characterSize = 0.1f;
         digit.AddComponent<MeshRenderer>().sharedMaterial = Mat(new Color(0.3f, 1f, 0.3f));
 
         Keypad keypad = keypadObject.AddComponent<Keypad>();

@@ -12,7 +12,6 @@ public class TweenerEvents
     public UnityEvent OnStartReverse = new UnityEvent();
     public TweenerProgressEvent OnProgressUpdate = new TweenerProgressEvent();
     public UnityEvent OnEnd = new UnityEvent();
-    public UnityEvent OnEndReverse = new UnityEvent();
 }
 
 /// <summary>
@@ -24,8 +23,7 @@ public class Tweener : MonoBehaviour
     public AnimationCurve Curve = new AnimationCurve();
     public TweenerEvents Events = new TweenerEvents();
 
-    public bool IsPlaying { get; private set; }
-
+    private bool isPlaying;
     private bool isReverse;
     private float elapsed;
     private bool startedThisFrame;
@@ -47,12 +45,12 @@ public class Tweener : MonoBehaviour
         isReverse = reverse;
         elapsed = 0;
         startedThisFrame = true;
-        IsPlaying = true;
+        isPlaying = true;
     }
 
     void LateUpdate()
     {
-        if (!IsPlaying)
+        if (!isPlaying)
         {
             return;
         }
@@ -69,19 +67,12 @@ public class Tweener : MonoBehaviour
         bool isFinished = t >= 1;
         if (isFinished)
         {
-            IsPlaying = false;
+            isPlaying = false;
         }
         Events.OnProgressUpdate.Invoke(Evaluate(Curve, progress));
-        if (isFinished)
+        if (isFinished && !isReverse)
         {
-            if (isReverse)
-            {
-                Events.OnEndReverse.Invoke();
-            }
-            else
-            {
-                Events.OnEnd.Invoke();
-            }
+            Events.OnEnd.Invoke();
         }
     }
 

@@ -11,7 +11,6 @@ public class VoxelBuilder : MonoBehaviour
     public float BuildDuration = 1f;
 
     public UnityEvent OnShown = new UnityEvent();
-    public UnityEvent OnHidden = new UnityEvent();
 
     public bool IsVisible { get; private set; }
 
@@ -111,7 +110,6 @@ public class VoxelBuilder : MonoBehaviour
             ApplyRows();
             isAnimating = false;
             SetActive(false);
-            OnHidden.Invoke();
             return;
         }
         StartAnimation();
@@ -153,7 +151,6 @@ public class VoxelBuilder : MonoBehaviour
             else
             {
                 SetActive(false);
-                OnHidden.Invoke();
             }
         }
     }

@@ -44,11 +44,6 @@ public class BasicAnimator : MonoBehaviour
         IsPlaying = true;
     }
 
-    public void Pause()
-    {
-        IsPlaying = false;
-    }
-
     public void Reset()
     {
         timeSinceFrame = 0f;

@@ -10,7 +10,6 @@ public class AudioSource : Behaviour
 
     [field: SerializeField] public float volume { get; set; } = 1f;
     [field: SerializeField] public bool loop { get; set; }
-    [field: SerializeField] public bool playOnAwake { get; set; } = true;
 
     [field: NonSerialized] public bool isPlaying { get; private set; }
 

@@ -10,7 +10,6 @@ public class Camera : Behaviour
     [field: SerializeField] public float nearClipPlane { get; set; } = 0.3f;
     [field: SerializeField] public float farClipPlane { get; set; } = 1000f;
     [field: SerializeField] public int cullingMask { get; set; } = -1;
-    [field: SerializeField] public float depth { get; set; }
 
     [SerializeField] private float fixedAspect;
 

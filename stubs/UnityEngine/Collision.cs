@@ -9,6 +9,5 @@ public class Collision
     }
 
     public Collider collider { get; }
-    public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     public GameObject gameObject { get { return collider.gameObject; } }
 }

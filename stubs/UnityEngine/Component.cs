@@ -8,12 +8,6 @@ public class Component : Object
     public GameObject gameObject { get; internal set; }
     public Transform transform { get { return gameObject.transform; } }
 
-    public string tag
-    {
-        get { return gameObject.tag; }
-        set { gameObject.tag = value; }
-    }
-
     public override string name
     {
         get { return gameObject != null ? gameObject.name : base.name; }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's coroutine types (YieldInstruction, WaitForSeconds, Coroutine): a running coroutine keeps its own wait state.
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine;
 
@@ -20,73 +19,40 @@ public sealed class WaitForSeconds : YieldInstruction
 
 public sealed class Coroutine : YieldInstruction
 {
-    private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+    private readonly IEnumerator routine;
     private double resumeAt = double.MinValue;
-    private Coroutine waitFor;
     internal bool done;
 
     internal Coroutine(IEnumerator routine)
     {
-        stack.Push(routine);
+        this.routine = routine;
     }
 
     internal void Stop()
     {
         done = true;
-        stack.Clear();
     }
 
     internal bool IsReady()
     {
-        if (done || Time.timeAsDouble + 1e-5 < resumeAt)
-        {
-            return false;
-        }
-        return waitFor == null || waitFor.done;
+        return !done && Time.timeAsDouble + 1e-5 >= resumeAt;
     }
 
+    // Runs to the next yield; a WaitForSeconds delays the next step, anything else waits a frame.
     internal void Advance()
     {
-        waitFor = null;
-        while (!done)
+        bool moved = routine.MoveNext();
+        if (done)
         {
-            if (stack.Count == 0)
-            {
-                done = true;
-                return;
-            }
-            IEnumerator top = stack.Peek();
-            bool moved = top.MoveNext();
-            if (done)
-            {
-                return;
-            }
-            if (!moved)
-            {
-                stack.Pop();
-                continue;
-            }
-            object yielded = top.Current;
-            if (yielded is WaitForSeconds wait)
-            {
-                resumeAt = Time.timeAsDouble + wait.seconds;
-                return;
-            }
-            if (yielded is Coroutine other)
-            {
-                if (other.done)
-                {
-                    continue;
-                }
-                waitFor = other;
-                return;
-            }
-            if (yielded is IEnumerator nested)
-            {
-                stack.Push(nested);
-                continue;
-            }
             return;
+        }
+        if (!moved)
+        {
+            done = true;
+        }
+        else if (routine.Current is WaitForSeconds wait)
+        {
+            resumeAt = Time.timeAsDouble + wait.seconds;
         }
     }
 }

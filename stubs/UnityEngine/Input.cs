@@ -59,12 +59,10 @@ public static class Input
 
     public static bool GetKey(KeyCode key) => held.Contains(key);
     public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-    public static bool GetKey(string name) => held.Contains(Key(name));
     public static bool GetKeyDown(string name) => down.Contains(Key(name));
 
     public static bool anyKey => held.Count > 0;
 
-    public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
     public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
     public static bool GetMouseButtonUp(int button) => up.Contains(KeyCode.Mouse0 + button);
 
@@ -81,7 +79,6 @@ public static class Input
         return frameTouches[index];
     }
 
-    public static bool GetButton(string buttonName) => ButtonKey(buttonName, held);
     public static bool GetButtonDown(string buttonName) => ButtonKey(buttonName, down);
 
     public static float GetAxis(string axisName) => GetAxisRaw(axisName);

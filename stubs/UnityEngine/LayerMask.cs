@@ -3,12 +3,6 @@ namespace UnityEngine;
 
 public struct LayerMask
 {
-    private int m_Mask;
-
-    public static implicit operator int(LayerMask mask) => mask.m_Mask;
-
-    public static implicit operator LayerMask(int mask) => new LayerMask { m_Mask = mask };
-
     public static int NameToLayer(string layerName)
     {
         string[] layers = ProjectSettings.LayerNames;
@@ -20,12 +14,6 @@ public struct LayerMask
             }
         }
         return -1;
-    }
-
-    public static string LayerToName(int layer)
-    {
-        string[] layers = ProjectSettings.LayerNames;
-        return layer >= 0 && layer < layers.Length ? layers[layer] : "";
     }
 
     public static int GetMask(params string[] layerNames)

@@ -17,7 +17,6 @@ public struct RaycastHit
     public Vector3 point { get; set; }
     public float distance { get; set; }
     public Transform transform { get { return collider != null ? collider.transform : null; } }
-    public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 }
 
 public static class Physics

@@ -32,11 +32,6 @@ public class Renderer : Component
             }
             return shared;
         }
-        set
-        {
-            shared = value;
-            ownsInstance = true;
-        }
     }
 }
 

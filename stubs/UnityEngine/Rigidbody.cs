@@ -7,8 +7,6 @@ namespace UnityEngine;
 public enum ForceMode
 {
     Force = 0,
-    Acceleration = 5,
-    Impulse = 1,
     VelocityChange = 2
 }
 
@@ -56,11 +54,6 @@ public class Rigidbody : Component
             case ForceMode.Force:
                 pending += amount / m;
                 break;
-            case ForceMode.Acceleration:
-                pending += amount;
-                break;
-            case ForceMode.Impulse:
-                return rate + amount / m;
             case ForceMode.VelocityChange:
                 return rate + amount;
         }

@@ -4,7 +4,4 @@ namespace UnityEngine;
 public class TextMesh : Component
 {
     [field: SerializeField] public string text { get; set; } = "";
-    [field: SerializeField] public Color color { get; set; } = Color.white;
-    [field: SerializeField] public float characterSize { get; set; } = 1f;
-    [field: SerializeField] public int fontSize { get; set; }
 }

@@ -12,8 +12,6 @@ public enum TouchPhase
 
 public struct Touch
 {
-    public int fingerId { get; set; }
     public Vector2 position { get; set; }
-    public Vector2 deltaPosition { get; set; }
     public TouchPhase phase { get; set; }
 }

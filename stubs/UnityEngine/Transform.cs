@@ -98,12 +98,6 @@ public class Transform : Component
         get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); }
     }
 
-    public Vector3 eulerAngles
-    {
-        get { return rotation.eulerAngles; }
-        set { rotation = Quaternion.Euler(value); }
-    }
-
     public Vector3 forward
     {
         get { return rotation * Vector3.forward; }

@@ -13,7 +13,6 @@ public class Graphic : MonoBehaviour
 public class Text : Graphic
 {
     [field: SerializeField] public string text { get; set; } = "";
-    [field: SerializeField] public int fontSize { get; set; } = 14;
 }
 
 public class CanvasScaler : MonoBehaviour
