@@ -159,6 +159,7 @@ public static class Scenes
         CameraControl cameraControl = mainCameraObject.AddComponent<CameraControl>();
         cameraControl.Camera = mainCamera;
         cameraControl.RotationCurve = Curve();
+        // A wheel notch reads 400 on "Zoom Camera" (InputManager.json), a 100 to 110 px pinch 1050: 1 and 2.6 units.
         cameraControl.ZoomSpeed = 0.0025f;
 
         GameObject introObject = Empty("Chapter Intro", mainCameraObject.transform, new Vector3(-0.6f, 0.8f, 6f));
