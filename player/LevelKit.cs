@@ -77,6 +77,14 @@ public static class LevelKit
         return label;
     }
 
+    /// <summary>A 3D text, drawn (as in Unity) through its MeshRenderer's material.</summary>
+    public static TextMesh WorldText(string name, Transform parent, Vector3 localPosition, Color color)
+    {
+        GameObject gameObject = Empty(name, parent, localPosition);
+        gameObject.AddComponent<MeshRenderer>().sharedMaterial = Mat(color);
+        return gameObject.AddComponent<TextMesh>();
+    }
+
     public static Light Lamp(string name, Transform parent, Vector3 localPosition, float intensity)
     {
         Light light = Empty(name, parent, localPosition).AddComponent<Light>();

@@ -246,8 +246,7 @@ public static class Levels
             float x = -3 + 3 * i;
             GameObject body = Box("ColoursMachine" + n, t, new Vector3(x, 2, 1), new Vector3(1.5f, 2, 1), Grey, false);
             GameObject valveBox = Box("ColoursValve" + n, t, new Vector3(x, 1, -0.5f), new Vector3(0.8f, 0.8f, 0.2f), Color.red);
-            TextMesh letter = Empty("ColoursLetter" + n, t, new Vector3(x, 3.3f, 0.4f)).AddComponent<TextMesh>();
-            letter.gameObject.AddComponent<MeshRenderer>().sharedMaterial = Mat(Color.white);
+            TextMesh letter = WorldText("ColoursLetter" + n, t, new Vector3(x, 3.3f, 0.4f), Color.white);
 
             LevelColoursMachine machine = body.AddComponent<LevelColoursMachine>();
             machine.MainMachine = colours;
@@ -487,8 +486,7 @@ public static class Levels
         GameObject noteBox = Box("OfficeNote", t, new Vector3(-1.5f, 1.05f, 0.6f), new Vector3(0.5f, 0.1f, 0.4f), Color.yellow);
         MakeInteractable(noteBox);
         GameTagTrigger note = TagTrigger(noteBox, "");
-        TextMesh noteText = Empty("OfficeNoteText", t, new Vector3(-1.5f, 1.2f, 0.6f)).AddComponent<TextMesh>();
-        noteText.gameObject.AddComponent<MeshRenderer>().sharedMaterial = Mat(Color.black);
+        TextMesh noteText = WorldText("OfficeNoteText", t, new Vector3(-1.5f, 1.2f, 0.6f), Color.black);
         generator.OnGenerated.AddListener(password =>
         {
             note.SetMessage("A sticky note: " + password);

@@ -241,15 +241,13 @@ public static class Scenes
         GameObject screen = Empty("Keypad Screen", root, new Vector3(0f, 1.2f, 0.16f));
         screen.layer = ui;
 
-        GameObject digit = Empty("Keypad Digit", prefabs, Vector3.zero);
-        digit.layer = ui;
-        TextMesh digitText = digit.AddComponent<TextMesh>();
+        TextMesh digitText = WorldText("Keypad Digit", prefabs, Vector3.zero, new Color(0.3f, 1f, 0.3f));
+        digitText.gameObject.layer = ui;
         digitText.text = "_";
-        digit.AddComponent<MeshRenderer>().sharedMaterial = Mat(new Color(0.3f, 1f, 0.3f));
 
         Keypad keypad = keypadObject.AddComponent<Keypad>();
         keypad.Screen = screen.transform;
-        keypad.ScreenPrefab = digit;
+        keypad.ScreenPrefab = digitText.gameObject;
         keypad.validMaterial = Mat(new Color(0.3f, 1f, 0.3f));
         keypad.invalidMaterial = Mat(new Color(1f, 0.25f, 0.2f));
         keypad.ShowCurve = Curve();
