@@ -75,7 +75,8 @@ public static class Scenes
         Tweener menuScreen = new GameObject("Menu Screen").AddComponent<Tweener>();
         menuScreen.Duration = 0.5f;
         menuScreen.Curve = Curve();
-        menuScreen.Events.OnProgressUpdate.AddListener(p => options.localScale = Vector3.one * (1f - p));
+        // Played in reverse (the title timer, or a return to the menu), it grows the options in.
+        menuScreen.Events.OnProgressUpdate.AddListener(p => options.localScale = Vector3.one * p);
 
         TaskTimer timer = new GameObject("Title Timer").AddComponent<TaskTimer>();
         timer.Delay = 2f;

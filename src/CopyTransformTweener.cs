@@ -26,7 +26,7 @@ public class CopyTransformTweener : MonoBehaviour {
         }
         // Captured once, before any tween reparents; the starting values are local to the parent
         // at that moment.
-        StartingParent = transform.parent;
+        StartingParent = ReferenceTransform.parent;
         StartingPosition = ReferenceTransform.localPosition;
         StartingRotation = ReferenceTransform.localRotation;
         StartingScale = ReferenceTransform.localScale;

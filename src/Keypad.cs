@@ -158,10 +158,12 @@ public class Keypad : MonoBehaviour {
     }
 
     /// <summary>
-    /// Enters each password character in turn, so success fires through the normal key path.
+    /// Clears what the player typed, then enters each password character in turn, so success
+    /// fires through the normal key path.
     /// </summary>
     public static void SolveCurrent() {
         if (ActiveKeypad != null) {
+            Keypad.ActiveKeypad.Reset();
             for (int i = 0; i < Keypad.ActiveKeypad.Password.Length; i++) {
                 Keypad.ActiveKeypad.Key(Keypad.ActiveKeypad.Password[i]);
             }

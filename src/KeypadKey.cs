@@ -49,12 +49,12 @@ public class KeypadKey : MonoBehaviour {
     }
 
     /// <summary>
-    /// Restarts the press from the current elapsed time; a timer left mid-release is not reset
-    /// here.
+    /// Restarts the press from its beginning, also when a release is still playing.
     /// </summary>
     public void AnimateClick(AnimationCurve curve, float duration) {
         this.KeyPressCurve = curve;
         this.KeyPressDuration = duration;
+        this.timeRunning = 0.0f;
         this.isAnimatingPress = true;
         this.isAnimatingRelease = false;
     }

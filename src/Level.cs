@@ -257,6 +257,7 @@ public class Level : MonoBehaviour
             audioSource.volume = 0;
             audioSource.Play();
             shouldStartAudio = true;
+            shouldStopAudio = false;
 
             if(CurrentAudioSource != null)
             {
@@ -278,6 +279,7 @@ public class Level : MonoBehaviour
         if (audioSource != null)
         {
             shouldStopAudio = true;
+            shouldStartAudio = false;
         }
     }
 

@@ -16,6 +16,9 @@ public class LightFlicker : MonoBehaviour {
     
     void Awake() {
         lightComponent = GetComponent<Light>();
+        // Until StartFlicker runs, Update holds the light at its own settings.
+        originalIntensity = lightComponent.intensity;
+        originalShadowStrength = lightComponent.shadowStrength;
         IsActive = false;
     }
     

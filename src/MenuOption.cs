@@ -22,7 +22,7 @@ public class MenuOption : MonoBehaviour {
         this.renderers = GetComponentsInChildren<MeshRenderer>(true);
 
         // Overwritten two lines below by the copy's colour.
-        this.startingColor = this.renderers[0].material.color;
+        this.startingColor = this.renderers[0].sharedMaterial.color;
         this.sharedMaterial = new Material(this.renderers[0].sharedMaterial);
         this.startingColor = this.sharedMaterial.color;
 
@@ -32,6 +32,10 @@ public class MenuOption : MonoBehaviour {
     }
 
 	void Start () {
+	}
+
+	void OnDestroy () {
+        Destroy(this.sharedMaterial);
 	}
 
     /// <summary>

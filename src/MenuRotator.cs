@@ -11,7 +11,7 @@ public class MenuRotator : MonoBehaviour {
     Quaternion targetRotation;
 
     void Awake() {
-        this.targetRotation = this.startingRotation = this.WhatToRotate.rotation;
+        this.targetRotation = this.startingRotation = this.WhatToRotate.localRotation;
     }
 
     void Update() {

@@ -132,6 +132,7 @@ public class PrefabParticleEmitter : MonoBehaviour
       if (objectsTimeRunning[i] >= objectsLifetime[i])
       {
         DestroyParticle(i);
+        i--;
       }
     }
   }
@@ -149,14 +150,11 @@ public class PrefabParticleEmitter : MonoBehaviour
 
   public void StopEmitting(bool clearEmitted = false)
   {
-    if (IsRunning)
-    {
-      IsRunning = false;
+    IsRunning = false;
 
-      if (clearEmitted)
-      {
-        DestroyAllParticles();
-      }
+    if (clearEmitted)
+    {
+      DestroyAllParticles();
     }
   }
 
@@ -175,6 +173,7 @@ public class PrefabParticleEmitter : MonoBehaviour
     {
       GameObject nextObject = objectsToEmit[0];
       Rigidbody body = objectsRigidBodies[nextObject];
+      Collider collider = objectsColliders[nextObject];
 
       // Move the object to the emitted list and display it
       objectsToEmit.RemoveAt(0);
@@ -186,6 +185,12 @@ public class PrefabParticleEmitter : MonoBehaviour
       nextObject.transform.localScale = Vector3.one * Random.Range(MinScale, MaxScale);
       nextObject.transform.position = gameObject.transform.position;
       nextObject.transform.rotation = gameObject.transform.rotation;
+
+      // A recycled particle collides again only after CollideAfter
+      if (collider != null)
+      {
+        collider.enabled = false;
+      }
 
       nextObject.SetActive(true);
 
@@ -236,11 +241,12 @@ public class PrefabParticleEmitter : MonoBehaviour
   }
 
   /// <summary>
-  /// Rebuilds the whole pool for the new size.
+  /// Rebuilds the whole pool for the new size; live particles go back to it first.
   /// </summary>
   public void SetMaxAlive(int maxAlive)
   {
     MaxAlive = maxAlive;
+    DestroyAllParticles();
     PrepareObjects();
   }
 
@@ -324,14 +330,14 @@ public class PrefabParticleEmitter : MonoBehaviour
   }
 
   /// <summary>
-  /// Swaps each slot from the end with an earlier random slot; the int overload of Random.Range
-  /// excludes its upper bound, so j is below i.
+  /// Swaps each slot from the end with a random slot up to it; the int overload of Random.Range
+  /// excludes its upper bound, so j goes up to i.
   /// </summary>
   private static void RandomizeArray(List<GameObject> list)
   {
     for (int i = list.Count - 1; i > 0; i--)
     {
-      int j = Random.Range(0, i);
+      int j = Random.Range(0, i + 1);
 
       GameObject temp = list[i];
       list[i] = list[j];

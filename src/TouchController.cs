@@ -103,6 +103,13 @@ public class TouchController : MonoBehaviour
   {
     if (Input.touchCount != 2)
     {
+      // A lifted finger ends the pinch, so the axis rests and the next pinch starts afresh.
+      previousZoomDistance = 0.0f;
+      if (isZooming)
+      {
+        isZooming = false;
+        CrossPlatformInputManager.SetAxis("Zoom Camera", 0);
+      }
       return;
     }
 

@@ -15,7 +15,9 @@ public class TweenerEvents
 }
 
 /// <summary>
-/// Runs a progress from 0 to 1 (or back) over Duration along Curve.
+/// Runs a progress from 0 to 1 over Duration along Curve. A reverse runs the curve backward, reported
+/// from 0 at the reverse's start, so listeners lerp from the pose they are in back to the one they
+/// came from.
 /// </summary>
 public class Tweener : MonoBehaviour
 {
@@ -63,13 +65,12 @@ public class Tweener : MonoBehaviour
             elapsed += Time.deltaTime;
         }
         float t = Duration > 0 ? Mathf.Clamp01(elapsed / Duration) : 1f;
-        float progress = isReverse ? 1f - t : t;
         bool isFinished = t >= 1;
         if (isFinished)
         {
             isPlaying = false;
         }
-        Events.OnProgressUpdate.Invoke(Evaluate(Curve, progress));
+        Events.OnProgressUpdate.Invoke(isReverse ? 1f - Evaluate(Curve, 1f - t) : Evaluate(Curve, t));
         if (isFinished && !isReverse)
         {
             Events.OnEnd.Invoke();

@@ -92,6 +92,15 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
+    public void AutoSolveReplacesADigitTheUserTyped()
+    {
+        StartGame("office");
+        Assert.Contains("keypad 1 _ _ _", Run("click OfficeComputer", "wait 1", "key Alpha1"));
+        Run("key Escape", "click Solve", "key Escape");
+        Assert.Contains("level \"The Vents\"", Run("wait 3"));
+    }
+
+    [Fact]
     public void BoundKeyRunsItsToggler()
     {
         StartGame();

@@ -16,6 +16,22 @@ public class InterfaceTests : GameTest
         return camera.WorldToScreenPoint(Find(name).transform.position);
     }
 
+    static Touch Finger(float x)
+    {
+        Touch touch = new Touch();
+        touch.position = new Vector2(Screen.width * 0.5f + x, Screen.height * 0.5f);
+        touch.phase = TouchPhase.Moved;
+        return touch;
+    }
+
+    /// <summary>An inactive object for a component whose fields are set before its Awake runs.</summary>
+    static GameObject Inactive(string name)
+    {
+        GameObject gameObject = new GameObject(name);
+        gameObject.SetActive(false);
+        return gameObject;
+    }
+
     [Fact]
     public void SwipeTurnsOncePerTouchAndPinchZooms()
     {
@@ -39,6 +55,21 @@ public class InterfaceTests : GameTest
         Assert.Equal(zoomed + 3f, CameraControl.singleton.Distance, 3);
         Run("pinch 110 100");
         Assert.True(CameraControl.singleton.Distance > zoomed + 3f);
+
+        // Lifting one finger ends the pinch; the next pinch starts from its own first distance.
+        Input.SetTouches(Finger(-50f), Finger(50f));
+        Runner.Frames(1);
+        Input.SetTouches(Finger(-55f), Finger(55f));
+        Runner.Frames(1);
+        Input.SetTouches(Finger(-55f));
+        Runner.Frames(1);
+        float lifted = CameraControl.singleton.Distance;
+        Runner.Frames(10);
+        Input.SetTouches(Finger(-100f), Finger(100f));
+        Runner.Frames(2);
+        Assert.Equal(lifted, CameraControl.singleton.Distance);
+        Input.SetTouches();
+        Runner.Frames(1);
 
         // A touch taps where it is, not where the mouse last clicked.
         Run("key Escape", "click Resume", "key Escape", "swipe 0 -200");
@@ -150,6 +181,39 @@ public class InterfaceTests : GameTest
         Input.SetMousePosition(new Vector3(Screen.width * 0.7f, Screen.height * 0.5f, 0f));
         Runner.Frames(180);
         Assert.InRange(options.localRotation.eulerAngles.y, 5f, 7f);
+
+        // Under a turned parent, the rest pose is the local one it started with.
+        Transform turned = new GameObject("Turned").transform;
+        turned.rotation = Quaternion.Euler(0f, 90f, 0f);
+        MenuRotator turnedRotator = Inactive("Turned Rotator").AddComponent<MenuRotator>();
+        turnedRotator.BoundingObject = (RectTransform)Find("Menu Bounds").transform;
+        turnedRotator.WhatToRotate = new GameObject("Turned Options").transform;
+        turnedRotator.WhatToRotate.SetParent(turned, false);
+        turnedRotator.RotationSpeed = 2f;
+        turnedRotator.gameObject.SetActive(true);
+        Input.SetMousePosition(Vector3.zero);
+        Runner.Frames(60);
+        Assert.True(turnedRotator.WhatToRotate.localRotation == Quaternion.identity);
+
+        // Played back, the copied transform returns under its own parent to its own pose.
+        Transform home = new GameObject("Home").transform;
+        home.position = new Vector3(5f, 0f, 0f);
+        Transform travelling = new GameObject("Travelling").transform;
+        travelling.SetParent(home, false);
+        travelling.localPosition = Vector3.right;
+        CopyTransformTweener copy = Inactive("Copy").AddComponent<CopyTransformTweener>();
+        copy.Tweener = copy.gameObject.AddComponent<Tweener>();
+        copy.Tweener.Duration = 0.2f;
+        copy.ReferenceTransform = travelling;
+        copy.TargetTransform = new GameObject("Copy Target").transform;
+        copy.gameObject.SetActive(true);
+        copy.Tweener.Play();
+        Runner.Frames(20);
+        Assert.Equal(Vector3.zero, travelling.position);
+        copy.Tweener.PlayReverse();
+        Runner.Frames(20);
+        Assert.Same(home, travelling.parent);
+        Assert.Equal(new Vector3(6f, 0f, 0f), travelling.position);
         Run("click New game");
         Assert.True(Find("Menu Camera").GetComponent<AudioSource>().isPlaying);
         Assert.Contains("level \"The Bedroom\"", Run("wait 1.2"));
@@ -185,6 +249,18 @@ public class InterfaceTests : GameTest
         Run("click KitchenTap", "wait 0.2");
         Assert.NotEqual(0, Count(Run(container), "KitchenDrop"));
         Assert.Equal(0, Count(Run("wait 0.3", container), "KitchenDrop"));
+
+        // A recycled drop collides only after CollideAfter again; resizing while drops are out rebuilds the pool.
+        PrefabParticleEmitter water = Find("KitchenWater").GetComponent<PrefabParticleEmitter>();
+        water.ParticlesCollide = true;
+        water.CollideAfter = 0.2f;
+        Run("click KitchenTap", "wait 1");
+        Collider[] drops = Find("Particles Container (KitchenWater)").GetComponentsInChildren<Collider>();
+        Assert.Contains(drops, drop => !drop.enabled);
+        water.SetMaxAlive(3);
+        Run("wait 0.5");
+        Assert.DoesNotContain(Logs, l => l.Contains("Exception"));
+        Assert.Equal(3, Find("Particles Container (KitchenWater)").GetComponentsInChildren<Transform>(true).Length - 1);
     }
 
     [Fact]
@@ -213,6 +289,14 @@ public class InterfaceTests : GameTest
         }
         Assert.InRange(low, 0.89f, 0.98f);
         Assert.InRange(high, 1.02f, 1.11f);
+        Light still = Inactive("Still Lamp").AddComponent<Light>();
+        LightFlicker flicker = still.gameObject.AddComponent<LightFlicker>();
+        still.gameObject.SetActive(true);
+        Runner.Frames(10);
+        Assert.Equal(1f, still.intensity);
+        flicker.StartFlicker();
+        Runner.Frames(10);
+        Assert.InRange(still.intensity, 0.89f, 1.11f);
         Assert.NotNull(Find("Key Hint"));
         Assert.Null(Find("Touch Hint"));
         Screen.SetResolution(800, 600, false);
