@@ -179,7 +179,7 @@ public class CommandRunner
         get { return new Vector2(Screen.width * 0.5f, Screen.height * 0.5f); }
     }
 
-    static Touch MakeTouch(Vector2 position, TouchPhase phase)
+    public static Touch MakeTouch(Vector2 position, TouchPhase phase)
     {
         Touch touch = new Touch();
         touch.position = position;

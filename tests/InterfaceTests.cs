@@ -18,10 +18,7 @@ public class InterfaceTests : GameTest
 
     static Touch Finger(float x)
     {
-        Touch touch = new Touch();
-        touch.position = new Vector2(Screen.width * 0.5f + x, Screen.height * 0.5f);
-        touch.phase = TouchPhase.Moved;
-        return touch;
+        return CommandRunner.MakeTouch(new Vector2(Screen.width * 0.5f + x, Screen.height * 0.5f), TouchPhase.Moved);
     }
 
     /// <summary>An inactive object for a component whose fields are set before its Awake runs.</summary>
@@ -289,9 +286,8 @@ public class InterfaceTests : GameTest
         }
         Assert.InRange(low, 0.89f, 0.98f);
         Assert.InRange(high, 1.02f, 1.11f);
-        Light still = Inactive("Still Lamp").AddComponent<Light>();
+        Light still = new GameObject("Still Lamp").AddComponent<Light>();
         LightFlicker flicker = still.gameObject.AddComponent<LightFlicker>();
-        still.gameObject.SetActive(true);
         Runner.Frames(10);
         Assert.Equal(1f, still.intensity);
         flicker.StartFlicker();
