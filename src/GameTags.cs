@@ -31,7 +31,7 @@ public class GameTags : MonoBehaviour {
 		GameTag gameTag = null;
 
 		if (!this.activeTags.ContainsKey(objectToAttach) || this.activeTags[objectToAttach] == null) {
-			GameObject tagObject = (GameObject) Instantiate(Prefab, Vector3.zero, Quaternion.identity);
+			GameObject tagObject = Instantiate(Prefab, Vector3.zero, Quaternion.identity);
 			gameTag = tagObject.GetComponent<GameTag>();
 			tagObject.transform.SetParent(transform, false);
 

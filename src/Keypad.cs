@@ -261,14 +261,14 @@ public class Keypad : MonoBehaviour {
 
         this.ScreenKeysMeshes = new List<TextMesh>();
         for (int i = 0; i < this.Password.Length; i++) {
-            GameObject screenKey = (GameObject) GameObject.Instantiate(this.ScreenPrefab, Vector3.zero, Quaternion.Euler(0.0f, 180.0f, 0.0f));
+            GameObject screenKey = GameObject.Instantiate(this.ScreenPrefab, Vector3.zero, Quaternion.Euler(0.0f, 180.0f, 0.0f));
             screenKey.transform.SetParent(this.Screen.transform, false);
             this.ScreenKeysMeshes.Add(screenKey.GetComponent<TextMesh>());
 
             if (this.Password.Length > 1) {
                 // Centres the row on the screen; for 4 digits the offsets are -1.5, -0.5, 0.5, 1.5
                 // times the width.
-                float offsetIndex = ((float) i) - ((this.Password.Length - 1) / 2.0f);
+                float offsetIndex = i - ((this.Password.Length - 1) / 2.0f);
                 screenKey.transform.localPosition = screenKey.transform.localPosition + (Vector3.left * offsetIndex * totalWidth);
             }
         }        

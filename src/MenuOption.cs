@@ -21,8 +21,6 @@ public class MenuOption : MonoBehaviour {
 	void Awake () {
         this.renderers = GetComponentsInChildren<MeshRenderer>(true);
 
-        // Overwritten two lines below by the copy's colour.
-        this.startingColor = this.renderers[0].sharedMaterial.color;
         this.sharedMaterial = new Material(this.renderers[0].sharedMaterial);
         this.startingColor = this.sharedMaterial.color;
 

@@ -285,7 +285,7 @@ public class PrefabParticleEmitter : MonoBehaviour
       // Check how many we need
       for (int b = 0; b < MaxAlive; b++)
       {
-        GameObject particle = (GameObject)Object.Instantiate(Prefabs[a]);
+        GameObject particle = Object.Instantiate(Prefabs[a]);
         Rigidbody body = particle.GetComponent<Rigidbody>();
         Collider collider = particle.GetComponent<Collider>();
 
