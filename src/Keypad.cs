@@ -295,8 +295,8 @@ public class Keypad : MonoBehaviour {
         }
 
         // Update and animate the keys.
-        TextMesh screenKeysMeshes = this.ScreenKeysMeshes[this.passwordEntered.Length];
-        screenKeysMeshes.text = key.ToString();
+        TextMesh screenKeyMesh = this.ScreenKeysMeshes[this.passwordEntered.Length];
+        screenKeyMesh.text = key.ToString();
         this.AnimateKeyInWorld(key);
 
         // The entry is only compared once it is as long as the password.

@@ -35,7 +35,7 @@ public class MenuOptionsClicker : MonoBehaviour {
 
             // A single touch clicks at once, since touch has no hover; the click sound plays even
             // when nothing is hit.
-            if (this.IsTouchkDown()) {
+            if (this.IsTouchDown()) {
                 if (this.ClickSound != null) {
                     this.ClickSound.Play();
                 }
@@ -80,7 +80,7 @@ public class MenuOptionsClicker : MonoBehaviour {
         }
     }
 
-    private bool IsTouchkDown() {
+    private bool IsTouchDown() {
         return Input.touchCount == 1 && Input.GetTouch(0).phase == TouchPhase.Began;
     }
 

@@ -32,12 +32,12 @@ public class MenuRotator : MonoBehaviour {
 
         // GetWorldCorners returns bottom-left first and top-right third, so height here is
         // negative and percentY falls in 0 to 1 only when the signs cancel.
-        Vector3 upLeftCorner = worldCorners[0];
-        Vector3 lowRightCorner = worldCorners[2];
-        float minX = upLeftCorner.x;
-        float maxY = lowRightCorner.y;
-        float width = lowRightCorner.x - upLeftCorner.x;
-        float height = upLeftCorner.y - lowRightCorner.y;
+        Vector3 bottomLeftCorner = worldCorners[0];
+        Vector3 topRightCorner = worldCorners[2];
+        float minX = bottomLeftCorner.x;
+        float maxY = topRightCorner.y;
+        float width = topRightCorner.x - bottomLeftCorner.x;
+        float height = bottomLeftCorner.y - topRightCorner.y;
 
         float percentX = (mousePosition.x - minX) / width;
         float percentY = (mousePosition.y - maxY) / height;

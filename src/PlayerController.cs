@@ -105,7 +105,7 @@ public class PlayerController : MonoBehaviour {
                         // The toggler runs in TogglerLevel when that is set, otherwise in the
                         // current level; the tracked event always logs the current level's Id.
                         Level togglerLevel = togglerTrigger.TogglerLevel != null ? togglerTrigger.TogglerLevel : LevelChanger.CurrentLevel;
-                        bool timerDidRun = togglerLevel.Run(togglerTrigger.Toggler, FailedConditions);
+                        bool togglerDidRun = togglerLevel.Run(togglerTrigger.Toggler, FailedConditions);
                         
                         // Track where the player clicked.
                         Dictionary<string, object> eventData = new Dictionary<string, object> {
@@ -114,7 +114,7 @@ public class PlayerController : MonoBehaviour {
                             { "objectClicked", gameObject.name }
                         };
                         
-                        if (timerDidRun) {
+                        if (togglerDidRun) {
                             TrackEvent(UserEvent.CLICK_TOGGLER_SUCCESS, eventData);
                         }
                         else {

@@ -219,7 +219,7 @@ public class PrefabParticleEmitter : MonoBehaviour
   {
     GameObject particle = objectsEmitted[index];
 
-    // Deactivate and move object back to the emitted list
+    // Deactivate and move object back to the pool
     objectsToEmit.Add(particle);
 
     objectsEmitted.RemoveAt(index);
@@ -326,14 +326,14 @@ public class PrefabParticleEmitter : MonoBehaviour
     }
 
     // Randomize the list
-    RandomizeArray(objectsToEmit);
+    RandomizeList(objectsToEmit);
   }
 
   /// <summary>
   /// Swaps each slot from the end with a random slot up to it; the int overload of Random.Range
   /// excludes its upper bound, so j goes up to i.
   /// </summary>
-  private static void RandomizeArray(List<GameObject> list)
+  private static void RandomizeList(List<GameObject> list)
   {
     for (int i = list.Count - 1; i > 0; i--)
     {
