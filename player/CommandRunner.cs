@@ -174,7 +174,7 @@ public class CommandRunner
         return null;
     }
 
-    static Vector2 Centre
+    public static Vector2 Centre
     {
         get { return new Vector2(Screen.width * 0.5f, Screen.height * 0.5f); }
     }

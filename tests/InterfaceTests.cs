@@ -18,7 +18,7 @@ public class InterfaceTests : GameTest
 
     static Touch Finger(float x)
     {
-        return CommandRunner.MakeTouch(new Vector2(Screen.width * 0.5f + x, Screen.height * 0.5f), TouchPhase.Moved);
+        return CommandRunner.MakeTouch(CommandRunner.Centre + new Vector2(x, 0f), TouchPhase.Moved);
     }
 
     /// <summary>An inactive object for a component whose fields are set before its Awake runs.</summary>
